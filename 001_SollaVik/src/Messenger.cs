@@ -297,7 +297,7 @@ namespace SollaVik
                     catch (Exception e)
                     {
                         // A failing listener is logged and the remaining ones still run.
-                        D.LogError(e);
+                        DebugLogger.LogError(e);
                     }
                 }
             }
@@ -312,7 +312,7 @@ namespace SollaVik
                     }
                     catch (Exception e)
                     {
-                        D.LogError(e);
+                        DebugLogger.LogError(e);
                     }
                 }
             }

@@ -61,7 +61,7 @@ public class AIPlayerMonoBehaviour : MonoBehaviour
 
 			// Wall-clock timing of Think plus GetTriggerAction; for player actions the log also
 			// shows ability and target physics ID.
-			D.Log("AI spent " + (DateTime.Now - now).TotalSeconds.ToString("0.00") + " seconds thinking\n" + ((triggerAction is ClientPlayerTriggerAction) ? ((ClientBaseTriggerAction<TeamPlayerAbilitiesEnum>)(triggerAction as ClientPlayerTriggerAction)).abilityID + " => " + (triggerAction as ClientPlayerTriggerAction).physicsID : "none"));
+			DebugLogger.Log("AI spent " + (DateTime.Now - now).TotalSeconds.ToString("0.00") + " seconds thinking\n" + ((triggerAction is ClientPlayerTriggerAction) ? ((ClientBaseTriggerAction<TeamPlayerAbilitiesEnum>)(triggerAction as ClientPlayerTriggerAction)).abilityID + " => " + (triggerAction as ClientPlayerTriggerAction).physicsID : "none"));
 
 			if (triggerAction is ClientPlayerTriggerAction) {
 				CPlayerTriggerAction ptaMessage = new CPlayerTriggerAction();
@@ -80,7 +80,7 @@ public class AIPlayerMonoBehaviour : MonoBehaviour
 				Messenger.Dispatch(new CClientSkipTurn());
 			} else {
 				// Reached for any other action subtype; a null action would throw here on GetType.
-				D.LogError("Missing trigger handler for " + triggerAction.GetType());
+				DebugLogger.LogError("Missing trigger handler for " + triggerAction.GetType());
 			}
 		}
 	}
@@ -89,7 +89,7 @@ public class AIPlayerMonoBehaviour : MonoBehaviour
 	{
 		turnData = msg.turnData;
 		if (turnData.isError) {
-			D.LogError("Error: " + turnData.errorMessage);
+			DebugLogger.LogError("Error: " + turnData.errorMessage);
 		}
 
 		// Only the simulation listener is removed, so no further moves are sent while turn data

@@ -33,7 +33,7 @@ namespace SollaVik.Loading
             var start = DateTime.Now.Ticks;
             var asyncOperation = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
             yield return asyncOperation;
-            D.Log("loaded scene: " + sceneName + " used: " + (DateTime.Now.Ticks - start) / 10000f + "ms");
+            DebugLogger.Log("loaded scene: " + sceneName + " used: " + (DateTime.Now.Ticks - start) / 10000f + "ms");
 
             // Callback runs only when an async operation was actually returned.
             if (onSceneLoaded != null && asyncOperation != null)
