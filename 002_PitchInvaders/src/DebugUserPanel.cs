@@ -4,7 +4,6 @@ using Sirenix.OdinInspector;
 using PitchInvaders;
 using PitchInvaders.Networking;
 using PitchInvaders.ServerREST;
-using PitchInvaders.Services;
 using PitchInvaders.Shared.Data;
 
 

@@ -13,7 +13,6 @@ using PitchInvaders.GameServer;
 using PitchInvaders.GameServer.AI;
 
 using PitchInvaders.UI.HUD;
-using PitchInvaders.Physics.Editor;
 using PitchInvaders.ScriptableObjects.GameRules;
 
 public class AIPlayerMonoBehaviour : MonoBehaviour

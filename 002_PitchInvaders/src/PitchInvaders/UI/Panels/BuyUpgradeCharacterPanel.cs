@@ -277,12 +277,13 @@ namespace PitchInvaders.UI.Panels
             if (ownsItem)
             {
                 CoachRulesData coachRulesData = GameRulesManager.GetCoachRulesData(coachID);
-                // Unlike the player branch, the coach button is never hidden here, so it keeps
-                // whatever active state it last had.
+                // As for players, an XP of -1 hides the upgrade button.
+                _btnBuy.gameObject.SetActive(coachXP != -1);
                 _btnBuy.SetData(coachRulesData.GetNextUpgradeSoftCurrencyCost(coachLevel), coachXP);
             }
             else
             {
+                _btnBuy.gameObject.SetActive(true);
                 _btnBuy.SetData(NetworkStoreData.GetSoftCurrencyPrice(coachID), 1.0f);
             }
         }

@@ -1,12 +1,10 @@
 using DG.Tweening;
 using SollaVik;
 using PitchInvaders.UI.Panels.Shared;
-using PitchInvaders.UI.ViewElementControllers;
 using UnityEngine;
 using System.Collections.Generic;
 using PitchInvaders.Shared;
 using PitchInvaders.Shared.Data;
-using PitchInvaders.UI.Panels.Cards;
 using Sirenix.OdinInspector;
 
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Sirenix.OdinInspector;
-using PitchInvaders.Services;
 using PitchInvaders.Shared;
 using PitchInvaders.UI.Panels.Card;
 

@@ -112,6 +112,7 @@ namespace PitchInvaders.UI.Panels.TeamSetup
                 _dragMsg.coachID = currentCoachID;
                 _dragMsg.coachCard = this;
                 _dragMsg.sourceSlot = null;
+                _dragMsg.position = eventData.position;
 
                 Messenger.Dispatch(_dragMsg);
             }

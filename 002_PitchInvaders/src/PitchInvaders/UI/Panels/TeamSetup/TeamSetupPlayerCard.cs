@@ -103,6 +103,7 @@ namespace PitchInvaders.UI.Panels.TeamSetup
                 _dragMsg.playerID = currentPlayerID;
                 _dragMsg.playerCard = this;
                 _dragMsg.sourceSlot = null;
+                _dragMsg.position = eventData.position;
 
                 Messenger.Dispatch(_dragMsg);
             }

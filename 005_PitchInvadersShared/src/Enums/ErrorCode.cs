@@ -1,0 +1,13 @@
+namespace PitchInvaders.Shared
+{
+    /// <summary>
+    /// Why a request was refused; shown with alerts.
+    /// </summary>
+    public enum ErrorCode
+    {
+        Unknown = 0,
+        NotEnoughCurrency,
+        NotOwned,
+        InvalidRequest
+    }
+}

@@ -1,0 +1,11 @@
+namespace PitchInvaders.Shared.Networking
+{
+    /// <summary>
+    /// The HTTP method of a REST request.
+    /// </summary>
+    public enum WebRequestType
+    {
+        GET,
+        POST
+    }
+}

@@ -1,0 +1,111 @@
+// Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: parts attached to a
+// GameObject; behaviours take part in the life cycle run by EngineHost.
+using System.Collections;
+
+namespace UnityEngine
+{
+    /// <summary>A part of a GameObject.</summary>
+    public class Component : Object
+    {
+        internal GameObject _gameObject;
+
+        public GameObject gameObject { get { return _gameObject; } }
+
+        public Transform transform { get { return _gameObject.transform; } }
+
+        public string tag
+        {
+            get { return _gameObject.tag; }
+            set { _gameObject.tag = value; }
+        }
+
+        public T GetComponent<T>()
+        {
+            return _gameObject.GetComponent<T>();
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            return _gameObject.GetComponentInChildren<T>();
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            return _gameObject.GetComponentInChildren<T>(includeInactive);
+        }
+
+        public T[] GetComponentsInChildren<T>()
+        {
+            return _gameObject.GetComponentsInChildren<T>();
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            return _gameObject.GetComponentsInChildren<T>(includeInactive);
+        }
+
+        public void SendMessage(string methodName)
+        {
+            _gameObject.SendMessage(methodName);
+        }
+    }
+
+    /// <summary>A component that can be switched on and off.</summary>
+    public class Behaviour : Component
+    {
+        [SerializeField]
+        private bool m_Enabled = true;
+
+        /// <summary>Switching a behaviour of an active object calls its OnEnable or OnDisable.</summary>
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set
+            {
+                if (m_Enabled == value) return;
+                m_Enabled = value;
+                if (this is MonoBehaviour mb && !ReferenceEquals(_gameObject, null) && _gameObject._registered)
+                {
+                    EngineHost.RefreshBehaviour(mb);
+                }
+            }
+        }
+
+        public bool isActiveAndEnabled
+        {
+            get { return m_Enabled && !ReferenceEquals(_gameObject, null) && _gameObject.activeInHierarchy; }
+        }
+    }
+
+    /// <summary>
+    /// A scripted behaviour. Awake, OnEnable, Start, Update, LateUpdate, OnDisable and OnDestroy
+    /// are found by name (private ones too) and called by EngineHost.
+    /// </summary>
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool _awoken;
+        internal bool _live;
+        internal bool _started;
+
+        /// <summary>Runs the routine up to its first yield now, then once per frame; stops when the object is deactivated or destroyed.</summary>
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (!_gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                return null;
+            }
+            return CoroutineScheduler.Start(this, routine);
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            CoroutineScheduler.Stop(routine);
+        }
+
+        public void StopAllCoroutines()
+        {
+            CoroutineScheduler.StopAll(this);
+        }
+    }
+}

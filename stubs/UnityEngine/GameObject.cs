@@ -1,0 +1,159 @@
+// Stand-in for UnityEngine.GameObject: a named, taggable node of the scene holding components;
+// every GameObject carries a RectTransform (a Transform) as its first component.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// A scene object. Created objects are live at once; activation changes drive the behaviours'
+    /// OnEnable and OnDisable through EngineHost.
+    /// </summary>
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> _components = new List<Component>();
+        internal bool _activeSelf = true;
+        internal bool _registered;
+        private RectTransform _transform;
+
+        public GameObject() : this("New Game Object")
+        {
+        }
+
+        public GameObject(string name) : this(name, true)
+        {
+        }
+
+        internal GameObject(string name, bool register)
+        {
+            _rawName = name;
+            _transform = new RectTransform();
+            _transform._gameObject = this;
+            _components.Add(_transform);
+            if (register) EngineHost.Register(this);
+        }
+
+        public string tag { get; set; } = "Untagged";
+
+        public Transform transform { get { return _transform; } }
+
+        public bool activeSelf { get { return _activeSelf; } }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (!_activeSelf || _isDestroyed) return false;
+                Transform parent = _transform._parent;
+                return ReferenceEquals(parent, null) || parent._gameObject.activeInHierarchy;
+            }
+        }
+
+        /// <summary>Activates or deactivates the object; behaviours that change state in the hierarchy get OnEnable/OnDisable.</summary>
+        public void SetActive(bool value)
+        {
+            if (_activeSelf == value) return;
+            _activeSelf = value;
+            if (_registered) EngineHost.RefreshTree(this);
+        }
+
+        public T GetComponent<T>()
+        {
+            foreach (Component c in _components)
+            {
+                if (c is T t && !c._isDestroyed) return t;
+            }
+            return default(T);
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            return GetComponentInChildren<T>(false);
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            if (!includeInactive && !activeInHierarchy) return default(T);
+            T own = GetComponent<T>();
+            if (own != null) return own;
+            foreach (Transform child in _transform._children)
+            {
+                T found = child._gameObject.GetComponentInChildren<T>(includeInactive);
+                if (found != null) return found;
+            }
+            return default(T);
+        }
+
+        public T[] GetComponentsInChildren<T>()
+        {
+            return GetComponentsInChildren<T>(false);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            CollectInChildren(list, includeInactive);
+            return list.ToArray();
+        }
+
+        private void CollectInChildren<T>(List<T> list, bool includeInactive)
+        {
+            if (!includeInactive && !activeInHierarchy) return;
+            foreach (Component c in _components)
+            {
+                if (c is T t && !c._isDestroyed) list.Add(t);
+            }
+            foreach (Transform child in _transform._children)
+            {
+                child._gameObject.CollectInChildren(list, includeInactive);
+            }
+        }
+
+        /// <summary>Adds a component; on an active object its Awake then OnEnable run at once.</summary>
+        public T AddComponent<T>() where T : Component
+        {
+            return (T)AddComponent(typeof(T));
+        }
+
+        public Component AddComponent(Type componentType)
+        {
+            if (componentType == typeof(Transform) || componentType == typeof(RectTransform))
+            {
+                return _transform;
+            }
+            var component = (Component)Activator.CreateInstance(componentType, true);
+            component._gameObject = this;
+            _components.Add(component);
+            if (_registered && component is MonoBehaviour mb)
+            {
+                EngineHost.RefreshBehaviour(mb);
+            }
+            return component;
+        }
+
+        internal void AddClonedComponent(Component component)
+        {
+            component._gameObject = this;
+            _components.Add(component);
+        }
+
+        /// <summary>Calls the named parameterless method on every behaviour of this object.</summary>
+        public void SendMessage(string methodName)
+        {
+            bool received = false;
+            foreach (Component c in _components.ToArray())
+            {
+                if (!(c is MonoBehaviour mb) || c._isDestroyed) continue;
+                MethodInfo method = EngineHost.FindMethod(mb.GetType(), methodName);
+                if (method == null) continue;
+                received = true;
+                EngineHost.Call(mb, method);
+            }
+            if (!received)
+            {
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            }
+        }
+    }
+}

@@ -1,0 +1,97 @@
+// Stand-in for UnityEngine.Object: the base of every engine object, with the engine's "destroyed
+// equals null" comparison, Destroy and Instantiate.
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Base of every engine object. A destroyed object compares equal to null, as in the engine,
+    /// so game code that tests `x == null` after a Destroy sees it gone.
+    /// </summary>
+    public class Object
+    {
+        private string _name;
+        internal bool _isDestroyed;
+
+        public string name
+        {
+            get { return this is Component c && !ReferenceEquals(c._gameObject, null) ? c._gameObject._name : _name; }
+            set
+            {
+                if (this is Component c && !ReferenceEquals(c._gameObject, null)) c._gameObject._name = value;
+                else _name = value;
+            }
+        }
+
+        internal string _rawName { get { return _name; } set { _name = value; } }
+
+        /// <summary>Destroys the object at the end of the current frame (or the next frame the host runs).</summary>
+        public static void Destroy(Object obj)
+        {
+            if (IsNull(obj)) return;
+            EngineHost.QueueDestroy(obj);
+        }
+
+        /// <summary>Destroys the object at once, with its OnDisable and OnDestroy calls.</summary>
+        public static void DestroyImmediate(Object obj)
+        {
+            if (IsNull(obj)) return;
+            EngineHost.DestroyNow(obj);
+        }
+
+        /// <summary>Scenes are never unloaded here, so every object already survives loads.</summary>
+        public static void DontDestroyOnLoad(Object target)
+        {
+        }
+
+        /// <summary>Clones a GameObject (with components and children), a component's GameObject, or a ScriptableObject.</summary>
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)Cloner.Clone(original, null);
+        }
+
+        /// <summary>Clones under the given parent, keeping the original's local position.</summary>
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return (T)Cloner.Clone(original, parent);
+        }
+
+        internal static bool IsNull(Object o)
+        {
+            return ReferenceEquals(o, null) || o._isDestroyed;
+        }
+
+        public static bool operator ==(Object x, Object y)
+        {
+            bool xNull = IsNull(x);
+            bool yNull = IsNull(y);
+            if (xNull || yNull) return xNull && yNull;
+            return ReferenceEquals(x, y);
+        }
+
+        public static bool operator !=(Object x, Object y)
+        {
+            return !(x == y);
+        }
+
+        public static implicit operator bool(Object exists)
+        {
+            return !IsNull(exists);
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Object o ? this == o : (other == null && IsNull(this));
+        }
+
+        public override int GetHashCode()
+        {
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+        }
+
+        public override string ToString()
+        {
+            return name + " (" + GetType().FullName + ")";
+        }
+    }
+}

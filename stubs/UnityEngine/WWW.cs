@@ -1,0 +1,75 @@
+// Stand-in for the engine's WWW download: fetches an http(s) or file URL on a background task;
+// a coroutine yielding it resumes once it is done.
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    /// <summary>
+    /// A download started by the constructor. error is null on success; texture is sized from
+    /// the PNG header (an 8x8 texture, as the engine gives, when the bytes are not a PNG).
+    /// </summary>
+    public class WWW : CustomYieldInstruction
+    {
+        private static readonly HttpClient _client = new HttpClient();
+
+        private volatile bool _isDone;
+        private string _error;
+        private byte[] _bytes;
+
+        public WWW(string url)
+        {
+            this.url = url;
+            Task.Run(() => Download(url));
+        }
+
+        public string url { get; }
+
+        public bool isDone { get { return _isDone; } }
+
+        public string error { get { return _isDone ? _error : null; } }
+
+        private byte[] bytes { get { return _isDone ? _bytes ?? new byte[0] : new byte[0]; } }
+
+        public Texture2D texture
+        {
+            get { return Texture2D.FromPng(bytes) ?? new Texture2D(8, 8); }
+        }
+
+        public override bool keepWaiting { get { return !_isDone; } }
+
+        private async Task Download(string address)
+        {
+            try
+            {
+                var uri = new Uri(address);
+                if (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps)
+                {
+                    using (HttpResponseMessage response = await _client.GetAsync(uri))
+                    {
+                        _bytes = await response.Content.ReadAsByteArrayAsync();
+                        if (!response.IsSuccessStatusCode)
+                        {
+                            _error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                        }
+                    }
+                }
+                else if (uri.IsFile)
+                {
+                    _bytes = await File.ReadAllBytesAsync(uri.LocalPath);
+                }
+                else
+                {
+                    _error = "Unsupported URL";
+                }
+            }
+            catch (Exception e)
+            {
+                _error = e.Message;
+            }
+            _isDone = true;
+        }
+    }
+}
