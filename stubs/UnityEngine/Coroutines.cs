@@ -32,8 +32,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 
     /// <summary>A running coroutine; yield it to wait until it finishes.</summary>
@@ -65,11 +63,6 @@ namespace UnityEngine
             _running.Add(co);
             Step(co);
             return co;
-        }
-
-        internal static void Stop(Coroutine co)
-        {
-            if (co != null) co._finished = true;
         }
 
         internal static void StopAll(MonoBehaviour owner)

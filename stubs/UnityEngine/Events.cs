@@ -1,31 +1,13 @@
-// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with 0, 1 or 2
-// arguments (runtime listeners only).
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with 1 or 2 arguments
+// (runtime listeners only).
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     public delegate void UnityAction<T0>(T0 arg0);
 
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-
-    /// <summary>An event without arguments; listeners run in the order added.</summary>
-    [Serializable]
-    public class UnityEvent
-    {
-        private readonly List<UnityAction> _listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) { _listeners.Add(call); }
-
-        public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
-
-        public void Invoke()
-        {
-            foreach (UnityAction listener in _listeners.ToArray()) listener();
-        }
-    }
 
     /// <summary>An event with one argument; listeners run in the order added.</summary>
     [Serializable]

@@ -67,49 +67,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            if (!includeInactive && !activeInHierarchy) return default(T);
-            T own = GetComponent<T>();
-            if (own != null) return own;
-            foreach (Transform child in _transform._children)
-            {
-                T found = child._gameObject.GetComponentInChildren<T>(includeInactive);
-                if (found != null) return found;
-            }
-            return default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            CollectInChildren(list, includeInactive);
-            return list.ToArray();
-        }
-
-        private void CollectInChildren<T>(List<T> list, bool includeInactive)
-        {
-            if (!includeInactive && !activeInHierarchy) return;
-            foreach (Component c in _components)
-            {
-                if (c is T t && !c._isDestroyed) list.Add(t);
-            }
-            foreach (Transform child in _transform._children)
-            {
-                child._gameObject.CollectInChildren(list, includeInactive);
-            }
-        }
-
         /// <summary>Adds a component; on an active object its Awake then OnEnable run at once.</summary>
         public T AddComponent<T>() where T : Component
         {

@@ -70,8 +70,6 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
-        public static float time { get { return (float)_time; } }
-
         internal static double timeAsDouble { get { return _time; } }
 
         internal static void Advance(float dt)
@@ -108,11 +106,6 @@ namespace UnityEngine
             _held = isDown;
             if (isDown) _pendingDown = true;
             else _pendingUp = true;
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && _held;
         }
 
         public static bool GetMouseButtonDown(int button)
@@ -166,7 +159,7 @@ namespace UnityEngine
             Write("Error: ", message);
         }
 
-        public static void LogException(Exception exception)
+        internal static void LogException(Exception exception)
         {
             Write("Exception: ", exception);
         }

@@ -11,16 +11,14 @@ namespace UnityEngine.SceneManagement
         Additive
     }
 
-    /// <summary>A scene by name; isLoaded once its builder has run.</summary>
+    /// <summary>A scene looked up by name; isLoaded once its builder has run.</summary>
     public struct Scene
     {
-        internal Scene(string name, bool isLoaded)
+        internal Scene(bool isLoaded)
         {
-            this.name = name;
             this.isLoaded = isLoaded;
         }
 
-        public string name { get; }
         public bool isLoaded { get; }
     }
 
@@ -42,7 +40,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetSceneByName(string name)
         {
-            return new Scene(name, _loaded.Contains(name));
+            return new Scene(_loaded.Contains(name));
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)

@@ -1,13 +1,12 @@
 // Stand-in for UnityEngine.Transform, RectTransform and RectTransformUtility: the parent/child
 // tree and positions. World position is the sum of the local positions up the tree (no rotation
 // or scale is applied to children); a RectTransform's anchoredPosition is its local x and y.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     /// <summary>Position, scale and the parent/child tree of a GameObject.</summary>
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
@@ -15,7 +14,7 @@ namespace UnityEngine
         [SerializeField]
         private Vector3 m_LocalPosition;
         [SerializeField]
-        private Vector3 m_LocalScale = Vector3.one;
+        private Vector3 m_LocalScale = new Vector3(1f, 1f, 1f);
 
         internal Transform()
         {
@@ -25,13 +24,6 @@ namespace UnityEngine
         {
             get { return _parent; }
             set { SetParent(value, true); }
-        }
-
-        public int childCount { get { return _children.Count; } }
-
-        public Transform GetChild(int index)
-        {
-            return _children[index];
         }
 
         public void SetParent(Transform p)
@@ -72,11 +64,6 @@ namespace UnityEngine
         {
             get { return m_LocalScale; }
             set { m_LocalScale = value; }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return _children.ToArray().GetEnumerator();
         }
     }
 

@@ -74,8 +74,7 @@ namespace PitchInvaders.Tests
             NGameRulesUpdated got = null;
             Messenger.AddListener<NGameRulesUpdated>(m => got = m);
             TestGame.CreateNetwork(RestGameServer.Start());
-            TestWorld.Frames(30);
-            Assert.Null(got);
+            Assert.False(TestWorld.RunUntil(() => got != null, 60));
 
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Wait(() => got);
@@ -167,8 +166,7 @@ namespace PitchInvaders.Tests
                 panel.PurchaseItemSoft();
                 panel.PurchaseItemHard();
             }
-            TestWorld.Frames(30);
-            Assert.Equal(0, results);
+            Assert.False(TestWorld.RunUntil(() => results > 0, 60));
 
             panel.ItemIdToPurchase = "Spark";
             Assert.True(Listen<NNetworkPurchaseComplete>(panel.PurchaseItemSoft).isOk);

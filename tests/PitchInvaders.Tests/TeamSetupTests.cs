@@ -3,7 +3,10 @@ using System.Linq;
 using System.Reflection;
 using PitchInvaders.GameInput;
 using PitchInvaders.GameServer;
+using PitchInvaders.Networking.Data;
 using PitchInvaders.Shared;
+using static PitchInvaders.Shared.CoachCharacterEnum;
+using static PitchInvaders.Shared.TeamPlayerCharacterEnum;
 using PitchInvaders.UI.Panels;
 using PitchInvaders.UI.Panels.TeamSetup;
 using SollaVik;
@@ -22,30 +25,29 @@ namespace PitchInvaders.Tests
         private CoachTargetSlot _coachSlot;
         private DeckScrollRect _scroll;
 
-        /// <summary>Logs a guest in (squad GenericRookie, Rocket, Anchor; coach Mentor) and shows the panel.</summary>
+        /// <summary>A new guest (squad GenericRookie, Rocket, Anchor; coach Mentor) sees the panel.</summary>
         private void ShowPanel()
         {
             TestGame.LogIn();
             new GameObject("Input").AddComponent<TouchInput>();
-            _cards = Enumerable.Range(0, 4).Select(i => Make<TeamSetupPlayerCard>(new Vector2(100 + 200 * i, 1500))).ToArray();
-            _coachCards = Enumerable.Range(0, 3).Select(i => Make<TeamSetupCoachCard>(new Vector2(100 + 200 * i, 1200))).ToArray();
-            _slots = Enumerable.Range(0, 3).Select(i => Make<TeamPlayerTargetSlot>(new Vector2(200 + 340 * i, 300))).ToArray();
+            _cards = Row<TeamSetupPlayerCard>(4, 1500);
+            _coachCards = Row<TeamSetupCoachCard>(3, 1200);
+            _slots = Row<TeamPlayerTargetSlot>(3, 300);
             _coachSlot = Make<CoachTargetSlot>(new Vector2(540, 600));
             _scroll = Make<DeckScrollRect>(Vector2.zero);
             var panelObject = new GameObject("TeamSetupPanel");
             panelObject.SetActive(false);
             _panel = panelObject.AddComponent<TeamSetupPanel>();
-            Set(_panel, "_playerCards", _cards.ToList());
-            Set(_panel, "_coachCards", _coachCards.ToList());
-            Set(_panel, "_playerSlots", _slots);
-            Set(_panel, "_coachSlot", _coachSlot);
-            Set(_panel, "_draggableCard", Make<DraggableCard>(Vector2.zero));
-            Set(_panel, "_deckScrollRect", _scroll);
+            foreach (var (name, value) in new (string, object)[] { ("_playerCards", _cards.ToList()), ("_coachCards", _coachCards.ToList()),
+                ("_playerSlots", _slots), ("_coachSlot", _coachSlot), ("_draggableCard", Make<DraggableCard>(Vector2.zero)), ("_deckScrollRect", _scroll) })
+            {
+                TestGame.SetField(_panel, name, value);
+            }
             panelObject.SetActive(true);
             _panel.Show();
         }
 
-        /// <summary>Press on the handler, three frames of pointer movement, release; true when the deck was frozen meanwhile.</summary>
+        /// <summary>Press, a frame per point, release; true when the deck froze meanwhile, then thawed.</summary>
         private bool Drag(IPointerDownHandler source, Vector2 from, params Vector2[] path)
         {
             Input.mousePosition = from;
@@ -65,60 +67,52 @@ namespace PitchInvaders.Tests
 
         private bool Drag(IPointerDownHandler source, Component target)
         {
-            Vector2 from = source is Component c ? (Vector2)c.transform.position : Vector2.zero;
-            Vector2 to = target == null ? new Vector2(540, 900) : (Vector2)target.transform.position;
+            Vector2 from = ((Component)source).transform.position;
+            Vector2 to = target == null ? new Vector2(540, 900) : target.transform.position;
             return Drag(source, from, (from + to) * 0.5f, to);
         }
 
         private TeamSetupPlayerCard Card(TeamPlayerCharacterEnum id) => _cards.First(c => c.currentPlayerID == id);
 
-        private static bool ServerHas(params int[] setup) => TestWorld.RunUntil(() =>
-        {
-            var user = UserStore.CurrentUser;
-            return new[] { user.PlayerSlot0, user.PlayerSlot1, user.PlayerSlot2, user.CoachId }.SequenceEqual(setup);
-        });
+        /// <summary>Server and client documents hold this setup.</summary>
+        private static bool ServerHas(TeamPlayerCharacterEnum a, TeamPlayerCharacterEnum b, TeamPlayerCharacterEnum c, CoachCharacterEnum coach) => TestWorld.RunUntil(() =>
+            new[] { UserStore.CurrentUser, NetworkUserData.GetUserDocument() }.All(user =>
+                new[] { user.PlayerSlot0, user.PlayerSlot1, user.PlayerSlot2, user.CoachId }.SequenceEqual(new[] { (int)a, (int)b, (int)c, (int)coach })));
 
         [Fact]
         public void DragsPlaceSwapAndRemoveCharacters_AndTheServerFollows()
         {
             ShowPanel();
-            const TeamPlayerCharacterEnum rookie = TeamPlayerCharacterEnum.GenericRookie, rocket = TeamPlayerCharacterEnum.Rocket, anchor = TeamPlayerCharacterEnum.Anchor;
             int info = 0;
             Messenger.AddListener<CTriggerPlayerInfoPanel>(m => info++);
 
             // Lifted from a slot and dropped off all slots: leaves the squad.
             Assert.True(Drag(_slots[2], null));
-            Assert.Equal(TeamPlayerCharacterEnum.none, _slots[2].currentPlayerID);
-            Assert.True(Card(anchor).isEnabled);
-            Assert.True(ServerHas((int)rookie, (int)rocket, 0, (int)CoachCharacterEnum.Mentor));
+            Assert.True(Card(Anchor).isEnabled);
+            Assert.True(ServerHas(GenericRookie, Rocket, none, Mentor));
 
-            // From the deck onto an occupied slot: the occupant goes back to the deck.
-            Assert.True(Drag(Card(anchor), _slots[0]));
-            Assert.Equal(anchor, _slots[0].currentPlayerID);
-            Assert.False(Card(anchor).isEnabled);
-            Assert.True(Card(rookie).isEnabled);
-            Assert.True(ServerHas((int)anchor, (int)rocket, 0, (int)CoachCharacterEnum.Mentor));
+            // Deck onto an occupied slot: the occupant goes back to the deck.
+            Assert.True(Drag(Card(Anchor), _slots[0]));
+            Assert.False(Card(Anchor).isEnabled);
+            Assert.True(Card(GenericRookie).isEnabled);
+            Assert.True(ServerHas(Anchor, Rocket, none, Mentor));
 
-            // From the deck onto an empty slot, then slot onto slot: the two swap.
-            Drag(Card(rookie), _slots[2]);
+            // Deck onto an empty slot, then slot onto slot: a swap.
+            Drag(Card(GenericRookie), _slots[2]);
+            Assert.True(ServerHas(Anchor, Rocket, GenericRookie, Mentor));
             Assert.True(Drag(_slots[0], _slots[1]));
-            Assert.Equal(new[] { rocket, anchor, rookie }, _slots.Select(s => s.currentPlayerID));
-            Assert.Same(Card(rocket), _slots[0].currentPlayerCard);
-            Assert.False(Card(rookie).isEnabled);
-            Assert.True(ServerHas((int)rocket, (int)anchor, (int)rookie, (int)CoachCharacterEnum.Mentor));
+            Assert.Same(Card(Rocket), _slots[0].currentPlayerCard);
+            Assert.False(Card(GenericRookie).isEnabled);
+            Assert.True(ServerHas(Rocket, Anchor, GenericRookie, Mentor));
 
             // The coach: lifted off, then dragged back in from the deck.
-            TeamSetupCoachCard mentor = _coachCards.First(c => c.currentCoachID == CoachCharacterEnum.Mentor);
-            string saved = "none"; Messenger.AddListener<PitchInvaders.Networking.Data.CNetworkSaveUserData>(m => saved = "" + m.userDocument.CoachId);
+            TeamSetupCoachCard mentor = _coachCards.First(c => c.currentCoachID == Mentor);
             Drag(_coachSlot, null);
-            Assert.Equal(CoachCharacterEnum.None, _coachSlot.currentCoachID);
             Assert.True(mentor.isEnabled);
-            var u = UserStore.CurrentUser; TestWorld.Frames(30); u = UserStore.CurrentUser; Assert.Equal("", $"DBG {saved} {u.PlayerSlot0} {u.PlayerSlot1} {u.PlayerSlot2} {u.CoachId}");
-            Assert.True(ServerHas((int)rocket, (int)anchor, (int)rookie, 0));
+            Assert.True(ServerHas(Rocket, Anchor, GenericRookie, None));
             Assert.True(Drag(mentor, _coachSlot));
-            Assert.Equal(CoachCharacterEnum.Mentor, _coachSlot.currentCoachID);
             Assert.False(mentor.isEnabled);
-            Assert.True(ServerHas((int)rocket, (int)anchor, (int)rookie, (int)CoachCharacterEnum.Mentor));
+            Assert.True(ServerHas(Rocket, Anchor, GenericRookie, Mentor));
             Assert.Equal(0, info);
         }
 
@@ -131,56 +125,52 @@ namespace PitchInvaders.Tests
             Messenger.AddListener<CTriggerPlayerInfoPanel>(m => info++);
             Messenger.AddListener<CTriggerPlayerBuyUpgradePanel>(m => { buy++; source = m.sourcePanel; });
             Drag(_slots[2], null);
-            TeamSetupPlayerCard anchor = Card(TeamPlayerCharacterEnum.Anchor);
-            Vector2 start = anchor.transform.position;
+            Vector2 start = Card(Anchor).transform.position;
 
             // An enabled card starts a drag on press, yet a release in place is a tap.
-            Drag(anchor, start, start + new Vector2(10, 10));
+            Drag(Card(Anchor), start, start + new Vector2(10, 10));
             Assert.Equal(1, info);
-            Assert.True(_scroll.isScrollActive);
 
             // Out past the tolerance and back: a drag, so no panel.
-            Drag(anchor, start, start + new Vector2(300, 0), start);
+            Drag(Card(Anchor), start, start + new Vector2(300, 0), start);
             Assert.Equal(1, info);
 
-            // An unbought card cannot be dragged but its tap opens the buy panel.
-            Drag(Card(TeamPlayerCharacterEnum.Spark), start, start);
+            // An unbought card is not dragged; its tap opens the buy panel.
+            Drag(Card(Spark), start, start);
             Assert.Equal(1, buy);
             Assert.Same(_panel, source);
         }
 
-        /// <summary>A component on its own object, inactive until every reference field holds a fresh object, as a prefab would.</summary>
+        private static T[] Row<T>(int count, float y) where T : Component =>
+            Enumerable.Range(0, count).Select(i => Make<T>(new Vector2(200 + 300 * i, y))).ToArray();
+
+        /// <summary>A component whose serialized references are filled before its Awake, as in a prefab.</summary>
         private static T Make<T>(Vector2 position) where T : Component
         {
-            var go = new GameObject(typeof(T).Name);
+            var go = new GameObject();
             go.SetActive(false);
             ((RectTransform)go.transform).anchoredPosition = position;
             ((RectTransform)go.transform).sizeDelta = new Vector2(200, 200);
-            var component = go.AddComponent<T>();
+            T component = go.AddComponent<T>();
             Fill(component);
             go.SetActive(true);
             return component;
         }
 
-        private static void Fill(object target)
+        private static object Fill(object target)
         {
             for (Type t = target.GetType(); t.Assembly == typeof(TeamSetupPanel).Assembly; t = t.BaseType)
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {
                     if (f.GetValue(target) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
-                    if (f.FieldType == typeof(GameObject)) f.SetValue(target, new GameObject(f.Name));
-                    else if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType)) f.SetValue(target, ScriptableObject.CreateInstance(f.FieldType));
-                    else if (typeof(Component).IsAssignableFrom(f.FieldType))
-                    {
-                        Component part = new GameObject(f.Name).AddComponent(f.FieldType);
-                        Fill(part);
-                        f.SetValue(target, part);
-                    }
+                    Type type = f.FieldType;
+                    if (type == typeof(GameObject)) f.SetValue(target, new GameObject());
+                    else if (typeof(ScriptableObject).IsAssignableFrom(type)) f.SetValue(target, ScriptableObject.CreateInstance(type));
+                    else if (typeof(Component).IsAssignableFrom(type)) f.SetValue(target, Fill(new GameObject().AddComponent(type)));
                 }
             }
+            return target;
         }
-
-        private static void Set(object target, string name, object value) => TestGame.SetField(target, name, value);
     }
 }

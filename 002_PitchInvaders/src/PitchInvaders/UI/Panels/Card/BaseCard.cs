@@ -198,7 +198,7 @@ namespace PitchInvaders.UI.Panels.Card
         /// </summary>
         protected void DecideEnabledState()
         {
-            SetEnabled(currentBlockerType == CardBlockerTypes.None);
+            SetEnabled(currentBannerType != CardBannerTypes.Buy && currentBlockerType == CardBlockerTypes.None);
         }
 
         /// <summary>
