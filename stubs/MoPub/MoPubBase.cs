@@ -1,6 +1,5 @@
 // Stand-in for the MoPub ads SDK's shared types: the consent status, a rewarded video's reward and
 // the SDK configuration. Only the members the game's AdController uses.
-using System;
 
 /// <summary>
 /// Holds the SDK types that the platform class <see cref="MoPubAndroid"/> builds on.

@@ -5,7 +5,6 @@ using PitchInvaders.GameInput;
 using PitchInvaders.Networking.Data;
 using PitchInvaders.Shared;
 using PitchInvaders.Shared.Data;
-using PitchInvaders.UI.Panels.Card;
 using UnityEngine;
 
 namespace PitchInvaders.UI.Panels.TeamSetup
