@@ -63,7 +63,7 @@ namespace UnityEngine.UI
         [SerializeField]
         private RectTransform m_Content;
 
-        private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
+        private readonly ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         private Vector2 _velocity;
         private bool _dragging;
         private Vector2 _prevContentPosition;
@@ -78,7 +78,6 @@ namespace UnityEngine.UI
         public ScrollRectEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public Vector2 velocity
