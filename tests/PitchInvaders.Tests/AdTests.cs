@@ -13,9 +13,9 @@ using SollaVik;
 using SollaVik.UI.Buttons;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static PitchInvaders.Tests.TestGame;
 
 namespace PitchInvaders.Tests
 {
@@ -25,22 +25,6 @@ namespace PitchInvaders.Tests
         private GameObject _content;
         private BasicButton _button;
         private TextMeshProUGUI _rewardLabel;
-
-        private static T Make<T>(params object[] fields) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            T c = go.AddComponent<T>();
-            for (int i = 0; i < fields.Length; i += 2) TestGame.SetField(c, (string)fields[i], fields[i + 1]);
-            go.SetActive(true);
-            return c;
-        }
-
-        private static void Click(BasicButton button)
-        {
-            button.OnPointerClick(new PointerEventData());
-            TestWorld.Frames(10);
-        }
 
         /// <summary>
         /// A logged-in user, an AdController that gets the rules after its Start (as in the start

@@ -21,6 +21,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static PitchInvaders.Tests.TestGame;
 
 namespace PitchInvaders.Tests
 {
@@ -187,12 +188,6 @@ namespace PitchInvaders.Tests
             Assert.Equal("C", F<TextMeshProUGUI>(alert, "_lblTitle").text);
             Click(F<BasicButton>(alert, "_btnClose"));
             Assert.False(alert.gameObject.activeSelf);
-        }
-
-        private static void Click(BasicButton button)
-        {
-            button.OnPointerClick(new PointerEventData());
-            TestWorld.Frames(10);
         }
 
         private static IEnumerable<string> Texts(object target, params string[] labels) => labels.Select(n => F<TextMeshProUGUI>(target, n).text);

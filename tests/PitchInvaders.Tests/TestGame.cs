@@ -9,7 +9,9 @@ using PitchInvaders.Networking.Data;
 using PitchInvaders.Networking.REST;
 using PitchInvaders.ServerREST;
 using PitchInvaders.Shared.Data;
+using SollaVik.UI.Buttons;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace PitchInvaders.Tests
 {
@@ -60,6 +62,24 @@ namespace PitchInvaders.Tests
             SetField(transport, "serverUrl", url);
             SetField(transport, "_networkManagers", managers);
             return transport;
+        }
+
+        /// <summary>Adds T to a new object, its fields (name, value pairs) set before it wakes.</summary>
+        public static T Make<T>(params object[] fields) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            T c = go.AddComponent<T>();
+            for (int i = 0; i < fields.Length; i += 2) SetField(c, (string)fields[i], fields[i + 1]);
+            go.SetActive(true);
+            return c;
+        }
+
+        /// <summary>Clicks the button as the event system would and runs frames past its delay.</summary>
+        public static void Click(BasicButton button)
+        {
+            button.OnPointerClick(new PointerEventData());
+            TestWorld.Frames(10);
         }
 
         public static void SetField(object target, string name, object value)
