@@ -7,25 +7,12 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public delegate void TweenCallback();
-
-    /// <summary>Easing curves (standard formulas).</summary>
+    /// <summary>Easing curves the game names (standard formulas).</summary>
     public enum Ease
     {
-        Unset,
-        Linear,
-        InSine,
-        OutSine,
-        InOutSine,
-        InQuad,
         OutQuad,
         InOutQuad,
-        InCubic,
-        OutCubic,
-        InOutCubic,
-        InBack,
-        OutBack,
-        InOutBack
+        OutBack
     }
 
     /// <summary>
@@ -41,8 +28,8 @@ namespace DG.Tweening
         private readonly float _duration;
         private float _delay;
         private Ease _ease = Ease.OutQuad;
-        private TweenCallback _onComplete;
-        private TweenCallback _onUpdate;
+        private Action _onComplete;
+        private Action _onUpdate;
         private float _elapsed;
         private bool _started;
         private float _startValue;
@@ -71,25 +58,25 @@ namespace DG.Tweening
             return this;
         }
 
-        public Tweener OnComplete(TweenCallback action)
+        public Tweener OnComplete(Action action)
         {
             _onComplete = action;
             return this;
         }
 
-        public Tweener OnUpdate(TweenCallback action)
+        public Tweener OnUpdate(Action action)
         {
             _onUpdate = action;
             return this;
         }
 
-        /// <summary>Moves the tween on by dt; returns true once it is finished (completed, killed or its target gone).</summary>
-        internal bool Advance(float dt)
+        /// <summary>Moves the tween on by dt; marks it killed once it is finished (completed, killed or its target gone).</summary>
+        internal void Advance(float dt)
         {
-            if (killed) return true;
-            if (target is UnityEngine.Object o && o == null) return true;
+            if (target is UnityEngine.Object o && o == null) killed = true;
+            if (killed) return;
             _elapsed += dt;
-            if (_elapsed < _delay) return false;
+            if (_elapsed < _delay) return;
             if (!_started)
             {
                 _started = true;
@@ -98,39 +85,21 @@ namespace DG.Tweening
             float t = _duration <= 0f ? 1f : Mathf.Clamp01((_elapsed - _delay) / _duration);
             _setter(_startValue + (_endValue - _startValue) * Evaluate(_ease, t));
             _onUpdate?.Invoke();
-            if (killed) return true;
-            if (t < 1f) return false;
+            if (killed || t < 1f) return;
             killed = true;
             _onComplete?.Invoke();
-            return true;
         }
 
         private static float Evaluate(Ease ease, float t)
         {
-            const float back = 1.70158f;
             switch (ease)
             {
-                case Ease.Linear: return t;
-                case Ease.InSine: return 1f - (float)Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
-                case Ease.InOutSine: return -((float)Math.Cos(Math.PI * t) - 1f) / 2f;
-                case Ease.InQuad: return t * t;
                 case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - (-2f * t + 2f) * (-2f * t + 2f) / 2f;
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return 1f - (1f - t) * (1f - t) * (1f - t);
-                case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - (float)Math.Pow(-2f * t + 2f, 3) / 2f;
-                case Ease.InBack: return (back + 1f) * t * t * t - back * t * t;
                 case Ease.OutBack:
                 {
+                    const float back = 1.70158f;
                     float u = t - 1f;
                     return 1f + (back + 1f) * u * u * u + back * u * u;
-                }
-                case Ease.InOutBack:
-                {
-                    const float c = back * 1.525f;
-                    return t < 0.5f
-                        ? (2f * t) * (2f * t) * ((c + 1f) * 2f * t - c) / 2f
-                        : ((2f * t - 2f) * (2f * t - 2f) * ((c + 1f) * (t * 2f - 2f) + c) + 2f) / 2f;
                 }
                 default: return 1f - (1f - t) * (1f - t);
             }
@@ -143,18 +112,12 @@ namespace DG.Tweening
         private static readonly List<Tweener> _tweens = new List<Tweener>();
 
         /// <summary>Kills every tween of the target (no update or completion after this).</summary>
-        public static int Kill(object targetOrId)
+        public static void Kill(object targetOrId)
         {
-            int count = 0;
             foreach (Tweener tween in _tweens)
             {
-                if (!tween.killed && ReferenceEquals(tween.target, targetOrId))
-                {
-                    tween.killed = true;
-                    count++;
-                }
+                if (ReferenceEquals(tween.target, targetOrId)) tween.killed = true;
             }
-            return count;
         }
 
         internal static Tweener Add(Tweener tween)
@@ -167,25 +130,21 @@ namespace DG.Tweening
         {
             foreach (Tweener tween in _tweens.ToArray())
             {
-                bool finished;
                 try
                 {
-                    finished = tween.Advance(dt);
+                    tween.Advance(dt);
                 }
                 catch (Exception e)
                 {
                     Debug.LogException(e);
-                    finished = true;
                     tween.killed = true;
                 }
-                if (finished) tween.killed = true;
             }
             _tweens.RemoveAll(t => t.killed);
         }
 
         internal static void Clear()
         {
-            foreach (Tweener tween in _tweens) tween.killed = true;
             _tweens.Clear();
         }
     }
@@ -217,9 +176,9 @@ namespace DG.Tweening
         }
 
         /// <summary>Kills every tween of this component.</summary>
-        public static int DOKill(this Component target)
+        public static void DOKill(this Component target)
         {
-            return DOTween.Kill(target);
+            DOTween.Kill(target);
         }
     }
 }

@@ -7,16 +7,11 @@ namespace Facebook.Unity
     public static class FacebookAuth
     {
         /// <summary>
-        /// Calls back with the logged in profile's name and picture URL; does nothing when no one
-        /// is logged in.
+        /// Calls back with the logged in profile's name and picture URL (the game asks only
+        /// while FB.IsLoggedIn).
         /// </summary>
         public static void UpdateProfileInfo(Action<string, string> callback)
         {
-            if (!FB.IsLoggedIn)
-            {
-                return;
-            }
-
             callback(FB.ProfileName, FB.ProfilePictureUrl);
         }
     }

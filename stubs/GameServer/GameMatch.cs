@@ -1,7 +1,7 @@
 // Stands in for one match on the match server: whose turn it is, the moves left, mana and score.
 // The ball itself lives in the MatchEnvironment (the physics stand-in).
 
-using System;
+using System.Linq;
 using PitchInvaders.Shared.Data;
 using PitchInvaders.Transport;
 
@@ -35,6 +35,8 @@ namespace PitchInvaders.GameServer
             _rules = rules;
             _environment = environment;
             _environment.ballPosition = 0.0f;
+
+            StartTurn();
         }
 
         public bool IsHomeTeamActive
@@ -55,7 +57,7 @@ namespace PitchInvaders.GameServer
             get { return scoreHome > scoreAway; }
         }
 
-        public void StartTurn()
+        private void StartTurn()
         {
             _movesRemaining = MovesPerTurn;
 
@@ -70,12 +72,11 @@ namespace PitchInvaders.GameServer
         }
 
         /// <summary>
-        /// Uses one move of the active side to push the ball. Returns true when it scores.
+        /// Uses one move of the active side to push the ball, and ends the turn on its last move.
+        /// Returns true when it scores.
         /// </summary>
         public bool Move()
         {
-            _movesRemaining--;
-
             bool isGoal = _environment.PushBall(IsHomeTeamActive);
             if (isGoal)
             {
@@ -89,12 +90,13 @@ namespace PitchInvaders.GameServer
                 }
             }
 
-            return isGoal;
-        }
+            _movesRemaining--;
+            if (_movesRemaining == 0)
+            {
+                EndTurn();
+            }
 
-        public bool HasMovesRemaining
-        {
-            get { return _movesRemaining > 0; }
+            return isGoal;
         }
 
         /// <summary>
@@ -139,22 +141,7 @@ namespace PitchInvaders.GameServer
         private float GetManaGain(ServerCoachData coach)
         {
             CoachRulesData coachRules = _rules.coachRules.Find(rules => rules.character == coach.characterID);
-            if (coachRules == null)
-            {
-                return 0.0f;
-            }
-
-            int levels = Math.Min(coach.level, coachRules.levelUpgrades.Count);
-            float gain = 0.0f;
-            for (int i = 0; i < levels; i++)
-            {
-                if (coachRules.levelUpgrades[i].manaGain != null)
-                {
-                    gain += coachRules.levelUpgrades[i].manaGain.amount;
-                }
-            }
-
-            return gain;
+            return coachRules.levelUpgrades.Take(coach.level).Sum(level => level.manaGain.amount);
         }
     }
 }

@@ -84,13 +84,9 @@ namespace PitchInvaders.GameServer
             {
                 currentGameMatch = null;
             }
-            else if (msg is CPlayerTriggerAction || msg is CCoachTriggerAction)
+            else if (msg is CPlayerTriggerAction || msg is CCoachTriggerAction || msg is CClientSkipTurn)
             {
-                Move();
-            }
-            else if (msg is CClientSkipTurn)
-            {
-                SkipTurn();
+                Play(msg is CClientSkipTurn);
             }
             else if (msg is CSendBonusRewardAction)
             {
@@ -116,44 +112,32 @@ namespace PitchInvaders.GameServer
             Messenger.Dispatch(new CSetAwayCoach() { characterID = setup.awayTeam.coach.characterID });
             Messenger.Dispatch(new NNewGameReady());
 
-            currentGameMatch.StartTurn();
             SendTurn();
         }
 
-        private void Move()
+        /// <summary>
+        /// A move or a skip of the active side; ignored once the match is dropped or over.
+        /// </summary>
+        private void Play(bool isSkip)
         {
             if (currentGameMatch == null || currentGameMatch.IsComplete)
             {
                 return;
             }
 
-            bool isHomeTeamActive = currentGameMatch.IsHomeTeamActive;
-            if (currentGameMatch.Move())
-            {
-                Messenger.Dispatch(new NGoal() { isGoalForHomeTeam = isHomeTeamActive });
-            }
-
-            if (!currentGameMatch.HasMovesRemaining)
+            if (isSkip)
             {
                 currentGameMatch.EndTurn();
             }
-
-            SendTurnOrFinish();
-        }
-
-        private void SkipTurn()
-        {
-            if (currentGameMatch == null || currentGameMatch.IsComplete)
+            else
             {
-                return;
+                bool isHomeTeamActive = currentGameMatch.IsHomeTeamActive;
+                if (currentGameMatch.Move())
+                {
+                    Messenger.Dispatch(new NGoal() { isGoalForHomeTeam = isHomeTeamActive });
+                }
             }
 
-            currentGameMatch.EndTurn();
-            SendTurnOrFinish();
-        }
-
-        private void SendTurnOrFinish()
-        {
             if (currentGameMatch.IsComplete)
             {
                 Finish();
@@ -196,25 +180,25 @@ namespace PitchInvaders.GameServer
 
         #region Teams
 
+        /// <summary>
+        /// The squad of the user's team setup, each character at the level the user has.
+        /// </summary>
         private static ServerMatchTeamData GetUserTeam(UserDocument user)
         {
-            List<ServerTeamPlayerData> players = new List<ServerTeamPlayerData>();
-            foreach (int slot in new[] { user.PlayerSlot0, user.PlayerSlot1, user.PlayerSlot2 })
+            int[] slots = { user.PlayerSlot0, user.PlayerSlot1, user.PlayerSlot2 };
+            ServerTeamPlayerData[] players = System.Array.ConvertAll(slots, slot =>
             {
-                TeamPlayerCharacterEnum character = (TeamPlayerCharacterEnum)slot;
-                PlayerDocument player = System.Array.Find(user.Players, p => p.Character == character);
-                players.Add(new ServerTeamPlayerData() { character = character, level = player != null ? player.Level : 1 });
-            }
-
-            CoachCharacterEnum coachId = (CoachCharacterEnum)user.CoachId;
-            CoachDocument coach = System.Array.Find(user.Coaches, c => c.Character == coachId);
+                PlayerDocument player = System.Array.Find(user.Players, p => p.Character == (TeamPlayerCharacterEnum)slot);
+                return new ServerTeamPlayerData() { character = player.Character, level = player.Level };
+            });
+            CoachDocument coach = System.Array.Find(user.Coaches, c => c.Character == (CoachCharacterEnum)user.CoachId);
 
             return new ServerMatchTeamData()
             {
                 userId = user.UserId,
                 profileImageUrl = user.ProfileImageUrl,
-                players = players.ToArray(),
-                coach = new ServerCoachData() { characterID = coachId, level = coach != null ? coach.Level : 1 }
+                players = players,
+                coach = new ServerCoachData() { characterID = coach.Character, level = coach.Level }
             };
         }
 

@@ -67,31 +67,18 @@ namespace PitchInvaders.GameServer
             }
 
             string auth = context.Request.Headers["Authorization"];
-            string token = auth != null && auth.StartsWith("Bearer ") ? auth.Substring(7) : null;
+            string token = auth?.Substring("Bearer ".Length);
+            var command = Enum.Parse<ServerCommandsEnum>("_" + context.Request.Url.AbsolutePath.Trim('/'));
 
             int status;
-            string data;
-            if (Enum.TryParse("_" + context.Request.Url.AbsolutePath.Trim('/'), out ServerCommandsEnum command))
+            object answer;
+            lock (UserStore.Sync)
             {
-                try
-                {
-                    lock (UserStore.Sync)
-                    {
-                        status = Answer(command, token, body, out data);
-                    }
-                }
-                catch (Exception e)
-                {
-                    // A body that does not read as the command's request.
-                    status = Fail(400, e.Message, out data);
-                }
-            }
-            else
-            {
-                status = Fail(404, "unknown command", out data);
+                (status, answer) = Answer(command, token, body);
             }
 
-            byte[] bytes = Encoding.UTF8.GetBytes(SerializationManager.Serialize(new RestMessage() { data = data }));
+            var message = new RestMessage() { data = SerializationManager.Serialize(answer) };
+            byte[] bytes = Encoding.UTF8.GetBytes(SerializationManager.Serialize(message));
             context.Response.StatusCode = status;
             context.Response.ContentType = "application/json";
             context.Response.ContentLength64 = bytes.Length;
@@ -100,154 +87,130 @@ namespace PitchInvaders.GameServer
         }
 
         /// <summary>
-        /// Returns the status and sets data to the JSON of the answer. Runs with UserStore.Sync
+        /// The status and the answer that goes in the envelope's data. Runs with UserStore.Sync
         /// held.
         /// </summary>
-        private static int Answer(ServerCommandsEnum command, string token, string body, out string data)
+        private static (int, object) Answer(ServerCommandsEnum command, string token, string body)
         {
             switch (command)
             {
                 case ServerCommandsEnum._loginGuestCommand:
-                    LoginRequest login = SerializationManager.Deserialize<LoginRequest>(body);
-                    if (login == null || string.IsNullOrEmpty(login.token))
-                    {
-                        return Reply(400, new LoginResponse() { ok = false }, out data);
-                    }
-                    UserStore.LogIn(login.token);
-                    return Reply(200, new LoginResponse() { ok = true }, out data);
+                    UserStore.LogIn(SerializationManager.Deserialize<LoginRequest>(body).token);
+                    return (200, new LoginResponse() { ok = true });
 
                 case ServerCommandsEnum._gameRules:
                     // Wrapped twice: the client reads a string that holds the rules JSON.
-                    return Reply(200, SerializationManager.Serialize(ServerRules.Data), out data);
+                    return (200, SerializationManager.Serialize(ServerRules.Data));
 
                 case ServerCommandsEnum._storeItemsCommand:
-                    return Reply(200, ServerRules.StoreItems, out data);
+                    return (200, ServerRules.StoreItems);
             }
 
             UserDocument user = UserStore.Find(token);
             if (user == null)
             {
-                return Fail(401, "unknown user", out data);
+                return (401, "unknown user");
             }
 
             switch (command)
             {
                 case ServerCommandsEnum._getUserDocumentCommand:
-                    return Reply(200, user, out data);
+                    return (200, user);
 
                 case ServerCommandsEnum._validateTeamSetup:
                     int[] slots = { user.PlayerSlot0, user.PlayerSlot1, user.PlayerSlot2 };
                     bool isValid = slots.All(s => OwnsPlayer(user, (TeamPlayerCharacterEnum)s) != null)
                                    && OwnsCoach(user, (CoachCharacterEnum)user.CoachId) != null;
-                    return isValid ? Reply(200, true, out data) : Fail(400, "team setup is not complete", out data);
+                    return isValid ? (200, true) : (400, "team setup is not complete");
 
                 case ServerCommandsEnum._updateUserDocumentCommand:
-                    UserDocument document = SerializationManager.Deserialize<UserDocument>(body);
-                    if (document == null)
-                    {
-                        return Fail(400, "no user document", out data);
-                    }
-                    UserStore.Store(token, document);
-                    return Reply(200, true, out data);
+                    UserStore.Store(token, SerializationManager.Deserialize<UserDocument>(body));
+                    return (200, true);
 
                 case ServerCommandsEnum._upgradePlayerCommand:
                     var playerID = (TeamPlayerCharacterEnum)SerializationManager.Deserialize<int>(body);
                     PlayerDocument player = OwnsPlayer(user, playerID);
-                    TeamPlayerRulesData playerRules = ServerRules.Data.teamPlayerRules.Find(r => r.character == playerID);
-                    if (player == null || playerRules == null)
+                    if (player == null)
                     {
-                        return Fail(400, "player not owned", out data);
+                        return (400, "player not owned");
                     }
+                    TeamPlayerRulesData playerRules = ServerRules.Data.teamPlayerRules.Find(r => r.character == playerID);
                     return LevelUp(user, player.Level, player.Experience, playerRules.levelUpgrades.Count,
                         playerRules.GetNextUpgradeSoftCurrencyCost(player.Level), () =>
                         {
                             player.Level++;
                             player.Experience = 0;
-                        }, out data);
+                        });
 
                 case ServerCommandsEnum._upgradeCoachCommand:
                     var coachID = (CoachCharacterEnum)SerializationManager.Deserialize<int>(body);
                     CoachDocument coach = OwnsCoach(user, coachID);
-                    CoachRulesData coachRules = ServerRules.Data.coachRules.Find(r => r.character == coachID);
-                    if (coach == null || coachRules == null)
+                    if (coach == null)
                     {
-                        return Fail(400, "coach not owned", out data);
+                        return (400, "coach not owned");
                     }
+                    CoachRulesData coachRules = ServerRules.Data.coachRules.Find(r => r.character == coachID);
                     return LevelUp(user, coach.Level, coach.Experience, coachRules.levelUpgrades.Count,
                         coachRules.GetNextUpgradeSoftCurrencyCost(coach.Level), () =>
                         {
                             coach.Level++;
                             coach.Experience = 0;
-                        }, out data);
+                        });
 
                 case ServerCommandsEnum._softPurchaseCommand:
-                    StoreItemDocument softItem = FindItem(SerializationManager.Deserialize<string>(body));
-                    if (softItem == null)
+                    StoreItemDocument item = FindItem(SerializationManager.Deserialize<string>(body));
+                    if (user.SoftCurrency < item.SoftPrice)
                     {
-                        return Fail(404, "unknown item", out data);
+                        return (402, "not enough soft currency");
                     }
-                    if (user.Items != null && user.Items.Contains(softItem.ItemId))
-                    {
-                        return Fail(409, "item already owned", out data);
-                    }
-                    if (user.SoftCurrency < softItem.SoftPrice)
-                    {
-                        return Fail(402, "not enough soft currency", out data);
-                    }
-                    user.SoftCurrency -= softItem.SoftPrice;
-                    Grant(user, softItem);
-                    return Reply(200, true, out data);
+                    user.SoftCurrency -= item.SoftPrice;
+                    Grant(user, item);
+                    return (200, true);
 
-                case ServerCommandsEnum._hardPurchaseCommand:
+                default:
+                    // The hard purchase, the one command left.
                     PurchaseReceipt receipt = SerializationManager.Deserialize<PurchaseReceipt>(body);
-                    StoreItemDocument hardItem = FindItem(receipt?.ItemId);
-                    if (hardItem == null)
-                    {
-                        return Fail(404, "unknown item", out data);
-                    }
                     if (!AppStore.IsPaid(receipt))
                     {
-                        return Fail(402, "receipt not paid", out data);
+                        return (402, "receipt not paid");
                     }
-                    Grant(user, hardItem);
-                    return Reply(200, true, out data);
+                    Grant(user, FindItem(receipt.ItemId));
+                    return (200, true);
             }
-
-            return Fail(404, "unknown command", out data);
         }
 
         /// <summary>
         /// A level up needs a level below the last, full experience and the cost in coins.
         /// </summary>
-        private static int LevelUp(UserDocument user, int level, float experience, int maxLevel, float cost,
-            Action levelUp, out string data)
+        private static (int, object) LevelUp(UserDocument user, int level, float experience, int maxLevel, float cost,
+            Action levelUp)
         {
             if (level >= maxLevel)
             {
-                return Fail(400, "already at the last level", out data);
+                return (400, "already at the last level");
             }
             if (experience < 1)
             {
-                return Fail(400, "experience not full", out data);
+                return (400, "experience not full");
             }
             if (user.SoftCurrency < cost)
             {
-                return Fail(402, "not enough soft currency", out data);
+                return (402, "not enough soft currency");
             }
 
             user.SoftCurrency -= cost;
             levelUp();
-            return Reply(200, true, out data);
+            return (200, true);
         }
 
         private static PlayerDocument OwnsPlayer(UserDocument user, TeamPlayerCharacterEnum character)
         {
-            return user.Players?.FirstOrDefault(p => p.Character == character && character != TeamPlayerCharacterEnum.none);
+            return Array.Find(user.Players, p => p.Character == character);
         }
 
         private static CoachDocument OwnsCoach(UserDocument user, CoachCharacterEnum character)
         {
-            return user.Coaches?.FirstOrDefault(c => c.Character == character && character != CoachCharacterEnum.None);
+            return Array.Find(user.Coaches, c => c.Character == character);
         }
 
         private static StoreItemDocument FindItem(string itemId)
@@ -260,32 +223,21 @@ namespace PitchInvaders.GameServer
         /// </summary>
         private static void Grant(UserDocument user, StoreItemDocument item)
         {
-            user.Items = (user.Items ?? new string[0]).Append(item.ItemId).ToArray();
+            user.Items = user.Items.Append(item.ItemId).ToArray();
 
             TeamPlayerRulesData playerRules = ServerRules.Data.teamPlayerRules.Find(r => r.character.ToString() == item.ItemId);
             if (playerRules != null)
             {
                 PlayerDocument player = new PlayerDocument() { Character = playerRules.character, Level = 1, Stamina = playerRules.maxStamina };
-                user.Players = (user.Players ?? new PlayerDocument[0]).Append(player).ToArray();
+                user.Players = user.Players.Append(player).ToArray();
             }
 
             CoachRulesData coachRules = ServerRules.Data.coachRules.Find(r => r.character.ToString() == item.ItemId);
             if (coachRules != null)
             {
                 CoachDocument coach = new CoachDocument() { Character = coachRules.character, Level = 1 };
-                user.Coaches = (user.Coaches ?? new CoachDocument[0]).Append(coach).ToArray();
+                user.Coaches = user.Coaches.Append(coach).ToArray();
             }
-        }
-
-        private static int Reply(int status, object answer, out string data)
-        {
-            data = SerializationManager.Serialize(answer);
-            return status;
-        }
-
-        private static int Fail(int status, string reason, out string data)
-        {
-            return Reply(status, reason, out data);
         }
     }
 }

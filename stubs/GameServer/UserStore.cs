@@ -39,28 +39,21 @@ namespace PitchInvaders.GameServer
         {
             lock (Sync)
             {
-                UserDocument user = Find(_currentToken);
-                if (user != null)
-                {
-                    user.SoftCurrency += softCurrency;
-                }
+                Find(_currentToken).SoftCurrency += softCurrency;
             }
         }
 
         /// <summary>
         /// Call with Sync held. Creates the user on the first login with a token.
         /// </summary>
-        internal static UserDocument LogIn(string token)
+        internal static void LogIn(string token)
         {
-            if (!_usersByToken.TryGetValue(token, out UserDocument user))
+            if (!_usersByToken.ContainsKey(token))
             {
-                user = CreateGuest(token);
-                _usersByToken[token] = user;
+                _usersByToken[token] = CreateGuest();
             }
 
-            user.LastLogin = DateTime.UtcNow;
             _currentToken = token;
-            return user;
         }
 
         /// <summary>
@@ -80,7 +73,7 @@ namespace PitchInvaders.GameServer
         /// A guest owns the first three players and the first coach of the rules, all in the team
         /// setup, the first player ready to level up; the other characters are left to buy.
         /// </summary>
-        private static UserDocument CreateGuest(string token)
+        private static UserDocument CreateGuest()
         {
             GameRulesData rules = ServerRules.Data;
             PlayerDocument[] players = rules.teamPlayerRules.Take(SquadSize).Select((r, i) => new PlayerDocument()
@@ -92,32 +85,17 @@ namespace PitchInvaders.GameServer
             }).ToArray();
             CoachDocument coach = new CoachDocument() { Character = rules.coachRules[0].character, Level = 1 };
 
-            DateTime now = DateTime.UtcNow;
             return new UserDocument()
             {
                 UserId = Guid.NewGuid().ToString(),
-                FirebaseId = token,
-                FirebaseIdIsValidated = true,
-                ValidToken = token,
-                TokenExpiration = now.AddHours(1),
-                Created = now,
-                LastLogin = now,
-                UserName = "Guest",
-                ProfileImageUrl = string.Empty,
-                FormationId = "default",
                 PlayerSlot0 = (int)players[0].Character,
                 PlayerSlot1 = (int)players[1].Character,
                 PlayerSlot2 = (int)players[2].Character,
                 CoachId = (int)coach.Character,
-                OutfitId = "default",
-                League = "rookie",
                 SoftCurrency = StartingSoftCurrency,
                 Players = players,
                 Coaches = new[] { coach },
-                Items = players.Select(p => p.Character.ToString()).Append(coach.Character.ToString()).ToArray(),
-                AssignedQuestIds = new string[0],
-                TrainingGPlayerId = new string[0],
-                AdPlayTimes = new AdPlayTimesDocument[0]
+                Items = players.Select(p => p.Character.ToString()).Append(coach.Character.ToString()).ToArray()
             };
         }
     }

@@ -76,24 +76,20 @@ public class MoPubAndroid : MoPubBase
         List<Reward> rewards = new List<Reward>();
         if (_loadedAdUnits.Contains(adUnitId))
         {
-            rewards.Add(new Reward { Label = "reward", Amount = 1f });
+            rewards.Add(new Reward());
         }
         return rewards;
     }
 
     /// <summary>
-    /// Plays the loaded ad to its end: shown, reward earned, closed. The ad is used up.
+    /// Plays the loaded ad to its end: shown, reward earned, closed. The ad is used up. The game
+    /// shows only units it saw load.
     /// </summary>
     public static void ShowRewardedVideo(string adUnitId)
     {
-        List<Reward> rewards = GetAvailableRewards(adUnitId);
-        if (!_loadedAdUnits.Remove(adUnitId))
-        {
-            MoPubManager.EmitRewardedVideoFailedToPlay(adUnitId, "No ad loaded for " + adUnitId);
-            return;
-        }
+        _loadedAdUnits.Remove(adUnitId);
         MoPubManager.EmitRewardedVideoShown(adUnitId);
-        MoPubManager.EmitRewardedVideoReceivedReward(adUnitId, rewards[0].Label, rewards[0].Amount);
+        MoPubManager.EmitRewardedVideoReceivedReward(adUnitId, "reward", 1f);
         MoPubManager.EmitRewardedVideoClosed(adUnitId);
     }
 

@@ -20,13 +20,10 @@ public class MoPubBase
 
     /// <summary>
     /// What watching a rewarded video pays; the game credits its coins through its own server,
-    /// so it never reads these.
+    /// so it only keeps the list.
     /// </summary>
     public class Reward
     {
-        public string Label;
-
-        public float Amount;
     }
 
     public class SdkConfiguration

@@ -72,11 +72,6 @@ public static class MoPubManager
         OnRewardedVideoShownEvent?.Invoke(adUnitId);
     }
 
-    internal static void EmitRewardedVideoFailedToPlay(string adUnitId, string error)
-    {
-        OnRewardedVideoFailedToPlayEvent?.Invoke(adUnitId, error);
-    }
-
     internal static void EmitRewardedVideoReceivedReward(string adUnitId, string label, float amount)
     {
         OnRewardedVideoReceivedRewardEvent?.Invoke(adUnitId, label, amount);

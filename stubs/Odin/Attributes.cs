@@ -5,13 +5,9 @@ namespace Sirenix.OdinInspector
 {
     public enum InfoMessageType
     {
-        None,
-        Info,
-        Warning,
-        Error
+        Info
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public sealed class PropertyOrderAttribute : Attribute
     {
         public PropertyOrderAttribute(float order)
@@ -20,7 +16,6 @@ namespace Sirenix.OdinInspector
     }
 
     /// <summary>Marks a method as an inspector button (here: called directly by tests and the host).</summary>
-    [AttributeUsage(AttributeTargets.Method)]
     public sealed class ButtonAttribute : Attribute
     {
         public ButtonAttribute()
@@ -32,7 +27,6 @@ namespace Sirenix.OdinInspector
         }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public sealed class BoxGroupAttribute : Attribute
     {
         public BoxGroupAttribute(string group)
@@ -40,7 +34,6 @@ namespace Sirenix.OdinInspector
         }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public sealed class FoldoutGroupAttribute : Attribute
     {
         public FoldoutGroupAttribute(string groupName)
@@ -50,7 +43,6 @@ namespace Sirenix.OdinInspector
         public bool Expanded { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public sealed class InfoBoxAttribute : Attribute
     {
         public InfoBoxAttribute(string message)
@@ -60,7 +52,6 @@ namespace Sirenix.OdinInspector
         public InfoMessageType InfoMessageType { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public sealed class OnValueChangedAttribute : Attribute
     {
         public OnValueChangedAttribute(string methodName)
@@ -68,17 +59,12 @@ namespace Sirenix.OdinInspector
         }
     }
 
-    [AttributeUsage(AttributeTargets.All)]
     public sealed class InlinePropertyAttribute : Attribute
     {
         public int LabelWidth { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public sealed class HorizontalGroupAttribute : Attribute
     {
-        public HorizontalGroupAttribute()
-        {
-        }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the engine's assets: ScriptableObject, TextAsset, Texture2D, Sprite and
-// Resources.Load, which reads Resources/<path>.json (or .txt/.png) beside the program.
+// Resources.Load, which reads Resources/<path>.json (or .png) beside the program.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,14 +26,12 @@ namespace UnityEngine
     /// <summary>A text file asset.</summary>
     public class TextAsset : Object
     {
-        private readonly string _text;
-
-        public TextAsset(string text)
+        internal TextAsset(string text)
         {
-            _text = text;
+            this.text = text;
         }
 
-        public string text { get { return _text; } }
+        public string text { get; }
     }
 
     /// <summary>An image; only its size is kept.</summary>
@@ -64,19 +62,19 @@ namespace UnityEngine
     /// <summary>A drawable part of a texture.</summary>
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
+        public Texture2D texture { get; internal set; }
 
         /// <summary>A sprite showing the given part of the texture (only the texture is kept).</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, name = texture != null ? texture.name : "" };
+            return new Sprite { texture = texture };
         }
     }
 
     /// <summary>
-    /// Loads assets shipped in Resources/ beside the program: a TextAsset from &lt;path&gt;.json or
-    /// .txt, a Texture2D or Sprite from &lt;path&gt;.png (sized from its header), a ScriptableObject
-    /// from &lt;path&gt;.json with its public and [SerializeField] fields filled. Repeated loads of one
+    /// Loads assets shipped in Resources/ beside the program: a TextAsset from &lt;path&gt;.json,
+    /// a Sprite from &lt;path&gt;.png (sized from its header), a ScriptableObject from
+    /// &lt;path&gt;.json with its public and [SerializeField] fields filled. Repeated loads of one
     /// asset give the same object; a missing file gives null.
     /// </summary>
     public static class Resources
@@ -90,49 +88,39 @@ namespace UnityEngine
 
         public static Object Load(string path, Type type)
         {
-            lock (_loaded)
-            {
-                if (_loaded.TryGetValue((path, type), out Object cached) && cached != null) return cached;
-                Object asset = LoadFromDisk(path, type);
-                if (asset != null) _loaded[(path, type)] = asset;
-                return asset;
-            }
+            if (_loaded.TryGetValue((path, type), out Object cached)) return cached;
+            Object asset = LoadFromDisk(path, type);
+            if (asset != null) _loaded[(path, type)] = asset;
+            return asset;
         }
 
         internal static void Clear()
         {
-            lock (_loaded) _loaded.Clear();
+            _loaded.Clear();
         }
 
         private static Object LoadFromDisk(string path, Type type)
         {
             string basePath = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-            string name = Path.GetFileName(path);
             Object asset = null;
-            if (type == typeof(TextAsset))
+            if (type == typeof(Sprite))
             {
-                string file = File.Exists(basePath + ".json") ? basePath + ".json" : basePath + ".txt";
-                if (File.Exists(file)) asset = new TextAsset(File.ReadAllText(file));
+                if (File.Exists(basePath + ".png")) asset = new Sprite { texture = Texture2D.FromPng(File.ReadAllBytes(basePath + ".png")) };
             }
-            else if (type == typeof(Texture2D) || type == typeof(Sprite))
+            else if (File.Exists(basePath + ".json"))
             {
-                if (File.Exists(basePath + ".png"))
+                string json = File.ReadAllText(basePath + ".json");
+                if (type == typeof(TextAsset))
                 {
-                    Texture2D tex = Texture2D.FromPng(File.ReadAllBytes(basePath + ".png"));
-                    if (tex != null)
-                    {
-                        tex.name = name;
-                        asset = type == typeof(Texture2D) ? (Object)tex : Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f), 100);
-                    }
+                    asset = new TextAsset(json);
+                }
+                else
+                {
+                    asset = ScriptableObject.CreateInstance(type);
+                    JsonConvert.PopulateObject(json, asset, EngineSerialization.JsonSettings);
                 }
             }
-            else if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract && File.Exists(basePath + ".json"))
-            {
-                ScriptableObject so = ScriptableObject.CreateInstance(type);
-                JsonConvert.PopulateObject(File.ReadAllText(basePath + ".json"), so, EngineSerialization.JsonSettings);
-                asset = so;
-            }
-            if (asset != null) asset.name = name;
+            if (asset != null) asset.name = Path.GetFileName(path);
             return asset;
         }
     }

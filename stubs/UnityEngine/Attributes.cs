@@ -5,19 +5,16 @@ using System;
 namespace UnityEngine
 {
     /// <summary>Marks a private field as saved with the object (copied by Instantiate, filled by Resources.Load).</summary>
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
     {
     }
 
     /// <summary>Hides a field from the inspector; inert here.</summary>
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute
     {
     }
 
     /// <summary>Lists a ScriptableObject type in the editor's create menu; inert here.</summary>
-    [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
     {
         public string menuName { get; set; }

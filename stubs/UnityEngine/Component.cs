@@ -33,10 +33,7 @@ namespace UnityEngine
             {
                 if (m_Enabled == value) return;
                 m_Enabled = value;
-                if (this is MonoBehaviour mb && !ReferenceEquals(_gameObject, null) && _gameObject._registered)
-                {
-                    EngineHost.RefreshBehaviour(mb);
-                }
+                if (this is MonoBehaviour mb) EngineHost.RefreshBehaviour(mb);
             }
         }
     }
@@ -54,11 +51,6 @@ namespace UnityEngine
         /// <summary>Runs the routine up to its first yield now, then once per frame; stops when the object is deactivated or destroyed.</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            if (!_gameObject.activeInHierarchy)
-            {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
-                return null;
-            }
             return CoroutineScheduler.Start(this, routine);
         }
     }

@@ -1,18 +1,13 @@
-// Stand-in for the engine's coroutines: Coroutine, YieldInstruction, WaitForSeconds,
-// CustomYieldInstruction, AsyncOperation, and the scheduler that resumes them once per frame.
+// Stand-in for the engine's coroutines: Coroutine, WaitForSeconds, CustomYieldInstruction,
+// AsyncOperation, and the scheduler that resumes them once per frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>Base of the objects a coroutine can yield to wait on.</summary>
-    public class YieldInstruction
-    {
-    }
-
     /// <summary>Resumes the coroutine once this much game time has passed (at least one frame later).</summary>
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float _seconds;
 
@@ -29,19 +24,18 @@ namespace UnityEngine
     }
 
     /// <summary>A background operation (scene load); a coroutine yielding it resumes once isDone.</summary>
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
-        public bool isDone { get; internal set; }
+        internal bool isDone;
     }
 
-    /// <summary>A running coroutine; yield it to wait until it finishes.</summary>
-    public sealed class Coroutine : YieldInstruction
+    /// <summary>A running coroutine.</summary>
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour _owner;
         internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
-        internal object _waitOn;
-        internal int _waitFrame = -1;
-        internal double _waitUntil;
+        /// <summary>What the routine waits for; null when it may run on now.</summary>
+        internal Func<bool> _ready;
         internal bool _finished;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -51,8 +45,8 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Resumes coroutines: null waits a frame, WaitForSeconds waits game time, AsyncOperation,
-    /// CustomYieldInstruction (WWW) and Coroutine wait until done, a nested IEnumerator runs first.</summary>
+    /// <summary>Resumes coroutines: null waits a frame, WaitForSeconds waits game time, AsyncOperation
+    /// and CustomYieldInstruction (WWW) wait until done, a nested IEnumerator runs first.</summary>
     internal static class CoroutineScheduler
     {
         private static readonly List<Coroutine> _running = new List<Coroutine>();
@@ -75,7 +69,6 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            foreach (Coroutine co in _running) co._finished = true;
             _running.Clear();
         }
 
@@ -97,9 +90,8 @@ namespace UnityEngine
                     co._finished = true;
                     return;
                 }
-                if (!IsReady(co)) return;
-                co._waitOn = null;
-                co._waitFrame = -1;
+                if (co._ready != null && !co._ready()) return;
+                co._ready = null;
 
                 IEnumerator top = co._stack.Peek();
                 bool moved;
@@ -113,7 +105,6 @@ namespace UnityEngine
                     co._finished = true;
                     return;
                 }
-                if (co._finished) return;
                 if (!moved)
                 {
                     co._stack.Pop();
@@ -121,43 +112,26 @@ namespace UnityEngine
                     continue;
                 }
 
-                object yielded = top.Current;
-                switch (yielded)
+                int frame = EngineHost.frameCount;
+                switch (top.Current)
                 {
                     case IEnumerator nested:
                         co._stack.Push(nested);
                         break;
                     case WaitForSeconds wait:
-                        co._waitOn = wait;
-                        co._waitFrame = EngineHost.frameCount;
-                        co._waitUntil = Time.timeAsDouble + wait._seconds;
+                        double until = Time.timeAsDouble + wait._seconds;
+                        co._ready = () => EngineHost.frameCount > frame && Time.timeAsDouble >= until - 1e-6;
                         break;
-                    case Coroutine _:
-                    case CustomYieldInstruction _:
-                    case AsyncOperation _:
-                        co._waitOn = yielded;
+                    case CustomYieldInstruction custom:
+                        co._ready = () => !custom.keepWaiting;
+                        break;
+                    case AsyncOperation op:
+                        co._ready = () => op.isDone;
                         break;
                     default:
-                        co._waitFrame = EngineHost.frameCount;
+                        co._ready = () => EngineHost.frameCount > frame;
                         break;
                 }
-            }
-        }
-
-        private static bool IsReady(Coroutine co)
-        {
-            switch (co._waitOn)
-            {
-                case WaitForSeconds _:
-                    return EngineHost.frameCount > co._waitFrame && Time.timeAsDouble >= co._waitUntil - 1e-6;
-                case Coroutine other:
-                    return other._finished;
-                case CustomYieldInstruction custom:
-                    return !custom.keepWaiting;
-                case AsyncOperation op:
-                    return op.isDone;
-                default:
-                    return co._waitFrame < 0 || EngineHost.frameCount > co._waitFrame;
             }
         }
     }

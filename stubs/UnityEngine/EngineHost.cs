@@ -16,7 +16,7 @@ namespace UnityEngine
     public static class EngineHost
     {
         private static readonly List<GameObject> _objects = new List<GameObject>();
-        private static readonly List<Object> _pendingDestroys = new List<Object>();
+        private static readonly List<GameObject> _pendingDestroys = new List<GameObject>();
         private static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
 
         internal static int frameCount;
@@ -57,7 +57,6 @@ namespace UnityEngine
             }
 
             ApplyPendingDestroys();
-            Input.EndFrame();
         }
 
         /// <summary>
@@ -69,7 +68,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in _objects.ToArray())
             {
-                if (!go._isDestroyed && ReferenceEquals(go.transform._parent, null)) DestroyNow(go);
+                if (ReferenceEquals(go.transform._parent, null)) DestroyNow(go);
             }
             _objects.Clear();
             _pendingDestroys.Clear();
@@ -89,16 +88,14 @@ namespace UnityEngine
 
         internal static void Register(GameObject go)
         {
-            go._registered = true;
             _objects.Add(go);
         }
 
         private static List<MonoBehaviour> LiveBehaviours()
         {
             var list = new List<MonoBehaviour>();
-            foreach (GameObject go in _objects.ToArray())
+            foreach (GameObject go in _objects)
             {
-                if (go._isDestroyed || !go.activeInHierarchy) continue;
                 foreach (Component c in go._components)
                 {
                     if (c is MonoBehaviour mb && mb._live) list.Add(mb);
@@ -114,7 +111,6 @@ namespace UnityEngine
         /// <summary>Brings every behaviour of go and its children in line with its activity in the hierarchy.</summary>
         internal static void RefreshTree(GameObject go)
         {
-            if (go._isDestroyed) return;
             foreach (Component c in go._components.ToArray())
             {
                 if (c is MonoBehaviour mb) RefreshBehaviour(mb);
@@ -128,79 +124,54 @@ namespace UnityEngine
         /// <summary>Awake on first activation, then OnEnable or OnDisable as enabled and activity say.</summary>
         internal static void RefreshBehaviour(MonoBehaviour mb)
         {
-            if (mb._isDestroyed || !mb._gameObject._registered) return;
+            if (mb._isDestroyed) return;
             if (!mb._awoken && mb._gameObject.activeInHierarchy)
             {
                 mb._awoken = true;
                 CallByName(mb, "Awake");
             }
             if (mb._isDestroyed) return;
-            bool shouldLive = mb.enabled && mb._gameObject.activeInHierarchy;
-            if (shouldLive && !mb._live)
-            {
-                mb._live = true;
-                CallByName(mb, "OnEnable");
-            }
-            else if (!shouldLive && mb._live)
-            {
-                mb._live = false;
-                CallByName(mb, "OnDisable");
-            }
+            SetLive(mb, mb.enabled && mb._gameObject.activeInHierarchy);
             if (!mb._gameObject.activeInHierarchy) CoroutineScheduler.StopAll(mb);
+        }
+
+        private static void SetLive(MonoBehaviour mb, bool live)
+        {
+            if (mb._live == live) return;
+            mb._live = live;
+            CallByName(mb, live ? "OnEnable" : "OnDisable");
         }
 
         #endregion
 
         #region Destroy
 
-        internal static void QueueDestroy(Object obj)
+        internal static void QueueDestroy(GameObject go)
         {
-            if (!_pendingDestroys.Contains(obj)) _pendingDestroys.Add(obj);
+            _pendingDestroys.Add(go);
         }
 
         private static void ApplyPendingDestroys()
         {
             while (_pendingDestroys.Count > 0)
             {
-                Object[] batch = _pendingDestroys.ToArray();
+                GameObject[] batch = _pendingDestroys.ToArray();
                 _pendingDestroys.Clear();
-                foreach (Object obj in batch) DestroyNow(obj);
+                foreach (GameObject go in batch) DestroyNow(go);
             }
         }
 
-        internal static void DestroyNow(Object obj)
+        /// <summary>OnDisable for every behaviour of the tree, then OnDestroy for each, then all are gone.</summary>
+        internal static void DestroyNow(GameObject root)
         {
-            if (obj._isDestroyed) return;
-            switch (obj)
-            {
-                case GameObject go:
-                    DestroyGameObject(go);
-                    break;
-                case Transform t:
-                    Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-                    break;
-                case Component c:
-                    DestroyComponent(c);
-                    break;
-                default:
-                    obj._isDestroyed = true;
-                    break;
-            }
-        }
-
-        private static void DestroyGameObject(GameObject root)
-        {
+            if (root._isDestroyed) return;
             var tree = new List<GameObject>();
             CollectTree(root, tree);
             foreach (GameObject go in tree)
             {
                 foreach (Component c in go._components.ToArray())
                 {
-                    if (c is MonoBehaviour mb && mb._live)
-                    {
-                        mb._live = false;
-                        CallByName(mb, "OnDisable");
-                    }
+                    if (c is MonoBehaviour mb) SetLive(mb, false);
                 }
             }
             foreach (GameObject go in tree)
@@ -218,26 +189,9 @@ namespace UnityEngine
             {
                 foreach (Component c in go._components) c._isDestroyed = true;
                 go._isDestroyed = true;
-                go._registered = false;
                 _objects.Remove(go);
             }
             root.transform.SetParentInternal(null);
-        }
-
-        private static void DestroyComponent(Component c)
-        {
-            if (c is MonoBehaviour mb)
-            {
-                if (mb._live)
-                {
-                    mb._live = false;
-                    CallByName(mb, "OnDisable");
-                }
-                CoroutineScheduler.StopAll(mb);
-                if (mb._awoken) CallByName(mb, "OnDestroy");
-            }
-            c._isDestroyed = true;
-            if (!ReferenceEquals(c._gameObject, null)) c._gameObject._components.Remove(c);
         }
 
         private static void CollectTree(GameObject go, List<GameObject> into)

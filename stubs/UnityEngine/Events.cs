@@ -1,43 +1,32 @@
-// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with 1 or 2 arguments
-// (runtime listeners only).
+// Stand-in for UnityEngine.Events: UnityEvent with 1 or 2 arguments (runtime listeners only).
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction<T0>(T0 arg0);
-
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-
     /// <summary>An event with one argument; listeners run in the order added.</summary>
-    [Serializable]
     public class UnityEvent<T0>
     {
-        private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
+        private readonly List<Action<T0>> _listeners = new List<Action<T0>>();
 
-        public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }
-
-        public void RemoveListener(UnityAction<T0> call) { _listeners.Remove(call); }
+        public void AddListener(Action<T0> call) { _listeners.Add(call); }
 
         public void Invoke(T0 arg0)
         {
-            foreach (UnityAction<T0> listener in _listeners.ToArray()) listener(arg0);
+            foreach (Action<T0> listener in _listeners.ToArray()) listener(arg0);
         }
     }
 
     /// <summary>An event with two arguments; listeners run in the order added.</summary>
-    [Serializable]
     public class UnityEvent<T0, T1>
     {
-        private readonly List<UnityAction<T0, T1>> _listeners = new List<UnityAction<T0, T1>>();
+        private readonly List<Action<T0, T1>> _listeners = new List<Action<T0, T1>>();
 
-        public void AddListener(UnityAction<T0, T1> call) { _listeners.Add(call); }
-
-        public void RemoveListener(UnityAction<T0, T1> call) { _listeners.Remove(call); }
+        public void AddListener(Action<T0, T1> call) { _listeners.Add(call); }
 
         public void Invoke(T0 arg0, T1 arg1)
         {
-            foreach (UnityAction<T0, T1> listener in _listeners.ToArray()) listener(arg0, arg1);
+            foreach (Action<T0, T1> listener in _listeners.ToArray()) listener(arg0, arg1);
         }
     }
 }

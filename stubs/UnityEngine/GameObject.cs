@@ -14,24 +14,19 @@ namespace UnityEngine
     {
         internal readonly List<Component> _components = new List<Component>();
         internal bool _activeSelf = true;
-        internal bool _registered;
         private RectTransform _transform;
 
         public GameObject() : this("New Game Object")
         {
         }
 
-        public GameObject(string name) : this(name, true)
+        public GameObject(string name)
         {
-        }
-
-        internal GameObject(string name, bool register)
-        {
-            _rawName = name;
+            _name = name;
             _transform = new RectTransform();
             _transform._gameObject = this;
             _components.Add(_transform);
-            if (register) EngineHost.Register(this);
+            EngineHost.Register(this);
         }
 
         public string tag { get; set; } = "Untagged";
@@ -40,7 +35,7 @@ namespace UnityEngine
 
         public bool activeSelf { get { return _activeSelf; } }
 
-        public bool activeInHierarchy
+        internal bool activeInHierarchy
         {
             get
             {
@@ -55,14 +50,14 @@ namespace UnityEngine
         {
             if (_activeSelf == value) return;
             _activeSelf = value;
-            if (_registered) EngineHost.RefreshTree(this);
+            EngineHost.RefreshTree(this);
         }
 
         public T GetComponent<T>()
         {
             foreach (Component c in _components)
             {
-                if (c is T t && !c._isDestroyed) return t;
+                if (c is T t) return t;
             }
             return default(T);
         }
@@ -82,34 +77,18 @@ namespace UnityEngine
             var component = (Component)Activator.CreateInstance(componentType, true);
             component._gameObject = this;
             _components.Add(component);
-            if (_registered && component is MonoBehaviour mb)
-            {
-                EngineHost.RefreshBehaviour(mb);
-            }
+            if (component is MonoBehaviour mb) EngineHost.RefreshBehaviour(mb);
             return component;
-        }
-
-        internal void AddClonedComponent(Component component)
-        {
-            component._gameObject = this;
-            _components.Add(component);
         }
 
         /// <summary>Calls the named parameterless method on every behaviour of this object.</summary>
         public void SendMessage(string methodName)
         {
-            bool received = false;
             foreach (Component c in _components.ToArray())
             {
-                if (!(c is MonoBehaviour mb) || c._isDestroyed) continue;
+                if (!(c is MonoBehaviour mb)) continue;
                 MethodInfo method = EngineHost.FindMethod(mb.GetType(), methodName);
-                if (method == null) continue;
-                received = true;
-                EngineHost.Call(mb, method);
-            }
-            if (!received)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                if (method != null) EngineHost.Call(mb, method);
             }
         }
     }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Object: the base of every engine object, with the engine's "destroyed
 // equals null" comparison, Destroy and Instantiate.
-using System;
 
 namespace UnityEngine
 {
@@ -10,32 +9,28 @@ namespace UnityEngine
     /// </summary>
     public class Object
     {
-        private string _name;
+        internal string _name;
         internal bool _isDestroyed;
 
         public string name
         {
-            get { return this is Component c && !ReferenceEquals(c._gameObject, null) ? c._gameObject._name : _name; }
+            get { return this is Component c ? c._gameObject._name : _name; }
             set
             {
-                if (this is Component c && !ReferenceEquals(c._gameObject, null)) c._gameObject._name = value;
+                if (this is Component c) c._gameObject._name = value;
                 else _name = value;
             }
         }
 
-        internal string _rawName { get { return _name; } set { _name = value; } }
-
         /// <summary>Destroys the object at the end of the current frame (or the next frame the host runs).</summary>
-        public static void Destroy(Object obj)
+        public static void Destroy(GameObject obj)
         {
-            if (IsNull(obj)) return;
             EngineHost.QueueDestroy(obj);
         }
 
         /// <summary>Destroys the object at once, with its OnDisable and OnDestroy calls.</summary>
-        public static void DestroyImmediate(Object obj)
+        public static void DestroyImmediate(GameObject obj)
         {
-            if (IsNull(obj)) return;
             EngineHost.DestroyNow(obj);
         }
 
@@ -44,19 +39,13 @@ namespace UnityEngine
         {
         }
 
-        /// <summary>Clones a GameObject (with components and children), a component's GameObject, or a ScriptableObject.</summary>
-        public static T Instantiate<T>(T original) where T : Object
+        /// <summary>Clones the object with its components and children under the given parent, keeping its local position.</summary>
+        public static GameObject Instantiate(GameObject original, Transform parent)
         {
-            return (T)Cloner.Clone(original, null);
+            return Cloner.Clone(original, parent);
         }
 
-        /// <summary>Clones under the given parent, keeping the original's local position.</summary>
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent);
-        }
-
-        internal static bool IsNull(Object o)
+        private static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o._isDestroyed;
         }
@@ -74,11 +63,6 @@ namespace UnityEngine
             return !(x == y);
         }
 
-        public static implicit operator bool(Object exists)
-        {
-            return !IsNull(exists);
-        }
-
         public override bool Equals(object other)
         {
             return other is Object o ? this == o : (other == null && IsNull(this));
@@ -86,7 +70,7 @@ namespace UnityEngine
 
         public override int GetHashCode()
         {
-            return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+            return base.GetHashCode();
         }
 
         public override string ToString()

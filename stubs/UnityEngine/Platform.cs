@@ -36,18 +36,16 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
     }
 
-    /// <summary>The languages the engine reports for the device.</summary>
+    /// <summary>The languages the engine reports for the device (those the game, its settings and tests name).</summary>
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
-        Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian,
-        Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
-        Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified,
-        ChineseTraditional, Unknown
+        Danish,
+        English,
+        German,
+        Japanese
     }
 
     /// <summary>The running application (host-settable language and reachability).</summary>
@@ -66,35 +64,32 @@ namespace UnityEngine
     /// <summary>Frame time, set by EngineHost.RunFrame.</summary>
     public static class Time
     {
-        private static double _time;
+        /// <summary>Game time in seconds since the last reset (the engine's Time.timeAsDouble).</summary>
+        internal static double timeAsDouble;
 
         public static float deltaTime { get; private set; }
-
-        internal static double timeAsDouble { get { return _time; } }
 
         internal static void Advance(float dt)
         {
             deltaTime = dt;
-            _time += dt;
+            timeAsDouble += dt;
         }
 
         internal static void Clear()
         {
             deltaTime = 0f;
-            _time = 0;
+            timeAsDouble = 0;
         }
     }
 
     /// <summary>
-    /// The pointer. Host: set mousePosition and call SetMouseButton; a press or release is seen by
-    /// GetMouseButtonDown/Up during the next frame only.
+    /// The pointer. Host: set mousePosition and call SetMouseButton; a release is seen by
+    /// GetMouseButtonUp during the next frame only.
     /// </summary>
     public static class Input
     {
         private static bool _held;
-        private static bool _pendingDown;
         private static bool _pendingUp;
-        private static bool _downThisFrame;
         private static bool _upThisFrame;
 
         public static Vector3 mousePosition { get; set; }
@@ -102,15 +97,8 @@ namespace UnityEngine
         /// <summary>Host: presses (true) or releases (false) mouse button 0.</summary>
         public static void SetMouseButton(bool isDown)
         {
-            if (isDown == _held) return;
+            if (_held && !isDown) _pendingUp = true;
             _held = isDown;
-            if (isDown) _pendingDown = true;
-            else _pendingUp = true;
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return button == 0 && _downThisFrame;
         }
 
         public static bool GetMouseButtonUp(int button)
@@ -120,30 +108,20 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            _downThisFrame = _pendingDown;
             _upThisFrame = _pendingUp;
-            _pendingDown = false;
             _pendingUp = false;
-        }
-
-        internal static void EndFrame()
-        {
-            _downThisFrame = false;
-            _upThisFrame = false;
         }
 
         internal static void Clear()
         {
-            _held = _pendingDown = _pendingUp = _downThisFrame = _upThisFrame = false;
-            mousePosition = Vector3.zero;
+            _held = _pendingUp = _upThisFrame = false;
+            mousePosition = default(Vector3);
         }
     }
 
-    /// <summary>Logging to the console (stdout); warnings and errors are prefixed.</summary>
+    /// <summary>Logging to the console (stdout, safe from any thread); warnings and errors are prefixed.</summary>
     public static class Debug
     {
-        private static readonly object _lock = new object();
-
         public static void Log(object message)
         {
             Write("", message);
@@ -166,10 +144,7 @@ namespace UnityEngine
 
         private static void Write(string prefix, object message)
         {
-            lock (_lock)
-            {
-                Console.Out.WriteLine(prefix + (message ?? "Null"));
-            }
+            Console.WriteLine(prefix + (message ?? "Null"));
         }
     }
 }

@@ -14,7 +14,7 @@ namespace UnityEngine
             return _floats.TryGetValue(name, out float value) ? value : 0f;
         }
 
-        /// <summary>Host (and game code): sets a float parameter.</summary>
+        /// <summary>Host: sets a float parameter.</summary>
         public void SetFloat(string name, float value)
         {
             _floats[name] = value;
@@ -75,7 +75,7 @@ namespace UnityEngine
                 this.color = color;
             }
 
-            public Color color { get; set; }
+            public Color color { get; }
 
             public static implicit operator MinMaxGradient(Color color)
             {

@@ -7,7 +7,6 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
         Additive
     }
 
@@ -61,14 +60,7 @@ namespace UnityEngine.SceneManagement
             _pending.Clear();
             foreach (var (name, op) in batch)
             {
-                try
-                {
-                    _builders[name]();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
+                _builders[name]();
                 _loaded.Add(name);
                 op.isDone = true;
             }

@@ -5,17 +5,15 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
     /// <summary>
     /// Which fields the engine saves: instance fields that are public or [SerializeField], not
-    /// [NonSerialized], readonly, const or delegates, of a type it can save (primitives, enums,
-    /// strings, engine objects, structs, arrays, List&lt;T&gt; and [Serializable] classes).
+    /// readonly or delegates, of a type it can save (primitives, enums, strings, engine objects,
+    /// structs, arrays, List&lt;T&gt; and [Serializable] classes).
     /// </summary>
     internal static class EngineSerialization
     {
@@ -24,41 +22,31 @@ namespace UnityEngine
         internal static readonly JsonSerializerSettings JsonSettings = new JsonSerializerSettings
         {
             ContractResolver = new FieldContractResolver(),
-            Converters = { new StringEnumConverter(), new AssetReferenceConverter() },
+            Converters = { new AssetReferenceConverter() },
             ObjectCreationHandling = ObjectCreationHandling.Replace
         };
 
+        /// <summary>The saved fields of the type, base class fields first.</summary>
         internal static FieldInfo[] SerializedFields(Type type)
         {
-            lock (_fields)
-            {
-                if (_fields.TryGetValue(type, out FieldInfo[] cached)) return cached;
-                var list = new List<FieldInfo>();
-                var chain = new List<Type>();
-                for (Type t = type; t != null && t != typeof(object); t = t.BaseType) chain.Insert(0, t);
-                foreach (Type t in chain)
-                {
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        if (IsSerialized(f)) list.Add(f);
-                    }
-                }
-                FieldInfo[] result = list.ToArray();
-                _fields[type] = result;
-                return result;
-            }
+            if (type == typeof(object)) return Array.Empty<FieldInfo>();
+            if (_fields.TryGetValue(type, out FieldInfo[] cached)) return cached;
+            FieldInfo[] result = SerializedFields(type.BaseType)
+                .Concat(type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(IsSerialized))
+                .ToArray();
+            _fields[type] = result;
+            return result;
         }
 
         private static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
-            if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
+            if (f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) return false;
             return IsSerializableType(f.FieldType);
         }
 
         private static bool IsSerializableType(Type t)
         {
-            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string)) return true;
             if (typeof(Delegate).IsAssignableFrom(t)) return false;
             if (typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType());
@@ -85,7 +73,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>An engine object inside an asset is written as the Resources path of that asset.</summary>
+        /// <summary>An engine object inside an asset is written as the Resources path of that asset (read only).</summary>
         private sealed class AssetReferenceConverter : JsonConverter
         {
             public override bool CanConvert(Type objectType)
@@ -101,7 +89,7 @@ namespace UnityEngine
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
             {
-                writer.WriteValue(value == null ? null : ((Object)value).name);
+                throw new NotSupportedException();
             }
         }
     }
@@ -112,92 +100,56 @@ namespace UnityEngine
     /// </summary>
     internal static class Cloner
     {
-        private const int MaxDepth = 10;
-
-        internal static Object Clone(Object original, Transform parent)
+        internal static GameObject Clone(GameObject original, Transform parent)
         {
-            if (Object.IsNull(original))
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
-            switch (original)
-            {
-                case GameObject go:
-                    return CloneGameObject(go, parent);
-                case Component c:
-                {
-                    var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-                    CloneGameObject(c.gameObject, parent, map);
-                    return (Object)map[c];
-                }
-                case ScriptableObject so:
-                {
-                    ScriptableObject copy = ScriptableObject.CreateInstance(so.GetType());
-                    CopyFields(so, copy, new Dictionary<object, object>(ReferenceEqualityComparer.Instance), 0);
-                    copy.name = so.name + "(Clone)";
-                    return copy;
-                }
-                default:
-                    throw new NotSupportedException("Instantiate of " + original.GetType().Name + " is not supported by the stand-in.");
-            }
-        }
-
-        private static GameObject CloneGameObject(GameObject original, Transform parent)
-        {
-            return CloneGameObject(original, parent, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
-        }
-
-        private static GameObject CloneGameObject(GameObject original, Transform parent, Dictionary<object, object> map)
-        {
-            var created = new List<GameObject>();
-            GameObject root = CopyTree(original, map, created);
+            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+            GameObject root = CopyTree(original, map);
             foreach (KeyValuePair<object, object> pair in map.ToArray())
             {
-                if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map, 0);
+                if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
             }
-            root._rawName = original._rawName + "(Clone)";
+            root._name = original._name + "(Clone)";
             root.transform.SetParentInternal(parent);
-            foreach (GameObject go in created) EngineHost.Register(go);
             EngineHost.RefreshTree(root);
             return root;
         }
 
-        private static GameObject CopyTree(GameObject source, Dictionary<object, object> map, List<GameObject> created)
+        /// <summary>Copies the tree without life-cycle calls; the caller wakes it once the fields are in.</summary>
+        private static GameObject CopyTree(GameObject source, Dictionary<object, object> map)
         {
-            var copy = new GameObject(source._rawName, false);
+            var copy = new GameObject(source._name);
             copy.tag = source.tag;
             copy._activeSelf = source._activeSelf;
-            created.Add(copy);
             map[source] = copy;
             foreach (Component c in source._components)
             {
-                if (c._isDestroyed) continue;
                 if (c is Transform)
                 {
                     map[c] = copy.transform;
                     continue;
                 }
                 var component = (Component)Activator.CreateInstance(c.GetType(), true);
-                copy.AddClonedComponent(component);
+                component._gameObject = copy;
+                copy._components.Add(component);
                 map[c] = component;
             }
             foreach (Transform child in source.transform._children)
             {
-                GameObject childCopy = CopyTree(child._gameObject, map, created);
+                GameObject childCopy = CopyTree(child._gameObject, map);
                 childCopy.transform.SetParentInternal(copy.transform);
             }
             return copy;
         }
 
-        private static void CopyFields(object source, object target, Dictionary<object, object> map, int depth)
+        private static void CopyFields(object source, object target, Dictionary<object, object> map)
         {
             foreach (FieldInfo f in EngineSerialization.SerializedFields(source.GetType()))
             {
-                f.SetValue(target, CopyValue(f.GetValue(source), map, depth));
+                f.SetValue(target, CopyValue(f.GetValue(source), map));
             }
         }
 
-        private static object CopyValue(object value, Dictionary<object, object> map, int depth)
+        private static object CopyValue(object value, Dictionary<object, object> map)
         {
             if (value == null) return null;
             if (value is Object uo) return map.TryGetValue(uo, out object mapped) ? mapped : uo;
@@ -206,26 +158,17 @@ namespace UnityEngine
             if (value is Array array)
             {
                 var copy = Array.CreateInstance(t.GetElementType(), array.Length);
-                for (int i = 0; i < array.Length; i++) copy.SetValue(CopyValue(array.GetValue(i), map, depth + 1), i);
+                for (int i = 0; i < array.Length; i++) copy.SetValue(CopyValue(array.GetValue(i), map), i);
                 return copy;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            if (value is IList list)
             {
                 var copy = (IList)Activator.CreateInstance(t);
-                foreach (object item in (IList)value) copy.Add(CopyValue(item, map, depth + 1));
+                foreach (object item in list) copy.Add(CopyValue(item, map));
                 return copy;
             }
-            if (depth >= MaxDepth) return null;
-            object instance;
-            try
-            {
-                instance = Activator.CreateInstance(t, true);
-            }
-            catch (MissingMethodException)
-            {
-                instance = RuntimeHelpers.GetUninitializedObject(t);
-            }
-            CopyFields(value, instance, map, depth + 1);
+            object instance = Activator.CreateInstance(t, true);
+            CopyFields(value, instance, map);
             return instance;
         }
     }

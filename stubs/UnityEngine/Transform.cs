@@ -12,7 +12,7 @@ namespace UnityEngine
         internal readonly List<Transform> _children = new List<Transform>();
 
         [SerializeField]
-        private Vector3 m_LocalPosition;
+        internal Vector3 m_LocalPosition;
         [SerializeField]
         private Vector3 m_LocalScale = new Vector3(1f, 1f, 1f);
 
@@ -23,22 +23,16 @@ namespace UnityEngine
         public Transform parent
         {
             get { return _parent; }
-            set { SetParent(value, true); }
         }
 
+        /// <summary>Moves this transform under p (null: to the root), keeping its world position.</summary>
         public void SetParent(Transform p)
-        {
-            SetParent(p, true);
-        }
-
-        /// <summary>Moves this transform under p (null: to the root); keeps the world position when asked.</summary>
-        public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, _parent)) return;
             Vector3 world = position;
             SetParentInternal(p);
-            if (worldPositionStays) position = world;
-            if (_gameObject._registered) EngineHost.RefreshTree(_gameObject);
+            position = world;
+            EngineHost.RefreshTree(_gameObject);
         }
 
         internal void SetParentInternal(Transform p)
@@ -46,12 +40,6 @@ namespace UnityEngine
             if (!ReferenceEquals(_parent, null)) _parent._children.Remove(this);
             _parent = p;
             if (!ReferenceEquals(p, null)) p._children.Add(this);
-        }
-
-        public Vector3 localPosition
-        {
-            get { return m_LocalPosition; }
-            set { m_LocalPosition = value; }
         }
 
         public Vector3 position
@@ -79,8 +67,8 @@ namespace UnityEngine
 
         public Vector2 anchoredPosition
         {
-            get { return new Vector2(localPosition.x, localPosition.y); }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+            get { return m_LocalPosition; }
+            set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
         }
 
         public Vector2 sizeDelta

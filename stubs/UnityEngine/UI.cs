@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.UI: Graphic (colour), Image (sprite), Outline (effect colour) and
-// ScrollRect (content moved by drags and by its normalized position, with onValueChanged).
-using System;
+// ScrollRect (content moved by drags, its normalized position read back, with onValueChanged).
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -49,13 +48,12 @@ namespace UnityEngine.UI
     /// A scroll view. Its own RectTransform is the view; `content` moves inside it. Content at
     /// anchoredPosition.x 0 is normalized position 0; moved left by (content width − view width)
     /// it is 1. Drags move the content by their delta; onValueChanged is raised whenever the
-    /// content has moved (at once for drags and normalized-position sets, otherwise in LateUpdate).
+    /// content has moved (at once for drags, otherwise in LateUpdate).
     /// No inertia or elastic bounds are simulated; velocity follows the content while dragging.
     /// </summary>
     public class ScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         /// <summary>The event type of onValueChanged: the normalized position.</summary>
-        [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2>
         {
         }
@@ -64,7 +62,6 @@ namespace UnityEngine.UI
         private RectTransform m_Content;
 
         private readonly ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
-        private Vector2 _velocity;
         private bool _dragging;
         private Vector2 _prevContentPosition;
         private Vector2 _dragPrevPosition;
@@ -80,25 +77,15 @@ namespace UnityEngine.UI
             get { return m_OnValueChanged; }
         }
 
-        public Vector2 velocity
-        {
-            get { return _velocity; }
-            set { _velocity = value; }
-        }
+        public Vector2 velocity { get; set; }
 
         public float horizontalNormalizedPosition
         {
             get
             {
-                float range = ScrollRange();
-                if (range <= 0f) return 0f;
-                return -m_Content.anchoredPosition.x / range;
-            }
-            set
-            {
-                float range = ScrollRange();
-                Vector2 pos = m_Content.anchoredPosition;
-                SetContentPosition(new Vector2(range > 0f ? -value * range : 0f, pos.y));
+                RectTransform view = GetComponent<RectTransform>();
+                float range = m_Content.sizeDelta.x - view.sizeDelta.x;
+                return range > 0f ? -m_Content.anchoredPosition.x / range : 0f;
             }
         }
 
@@ -116,7 +103,8 @@ namespace UnityEngine.UI
         public virtual void OnDrag(PointerEventData eventData)
         {
             if (!_dragging || m_Content == null) return;
-            SetContentPosition(m_Content.anchoredPosition + eventData.delta);
+            m_Content.anchoredPosition += eventData.delta;
+            RaiseIfMoved();
         }
 
         public virtual void OnEndDrag(PointerEventData eventData)
@@ -127,38 +115,20 @@ namespace UnityEngine.UI
         private void LateUpdate()
         {
             if (m_Content == null) return;
-            Vector2 pos = m_Content.anchoredPosition;
             if (_dragging && Time.deltaTime > 0f)
             {
-                Vector2 frameVelocity = (pos - _dragPrevPosition) / Time.deltaTime;
-                _velocity = Vector2Lerp(_velocity, frameVelocity, Time.deltaTime * 10f);
-                _dragPrevPosition = pos;
+                Vector2 frameVelocity = (m_Content.anchoredPosition - _dragPrevPosition) * (1f / Time.deltaTime);
+                velocity += (frameVelocity - velocity) * Mathf.Clamp01(Time.deltaTime * 10f);
+                _dragPrevPosition = m_Content.anchoredPosition;
             }
-            if (pos != _prevContentPosition) RaiseValueChanged();
+            RaiseIfMoved();
         }
 
-        private float ScrollRange()
+        private void RaiseIfMoved()
         {
-            RectTransform view = GetComponent<RectTransform>();
-            return m_Content.sizeDelta.x - view.sizeDelta.x;
-        }
-
-        private void SetContentPosition(Vector2 position)
-        {
-            m_Content.anchoredPosition = position;
-            if (position != _prevContentPosition) RaiseValueChanged();
-        }
-
-        private void RaiseValueChanged()
-        {
+            if (m_Content.anchoredPosition.Equals(_prevContentPosition)) return;
             _prevContentPosition = m_Content.anchoredPosition;
             m_OnValueChanged.Invoke(new Vector2(horizontalNormalizedPosition, 0f));
-        }
-
-        private static Vector2 Vector2Lerp(Vector2 a, Vector2 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return a + (b - a) * t;
         }
     }
 }

@@ -16,26 +16,18 @@ namespace UnityEngine.Networking
         private static readonly HttpClient _client = new HttpClient();
 
         private volatile bool _isDone;
-        private string _error;
         private byte[] _bytes;
 
         public WWW(string url)
         {
-            this.url = url;
             Task.Run(() => Download(url));
         }
 
-        public string url { get; }
-
-        public bool isDone { get { return _isDone; } }
-
-        public string error { get { return _isDone ? _error : null; } }
-
-        private byte[] bytes { get { return _isDone ? _bytes ?? new byte[0] : new byte[0]; } }
+        public string error { get; private set; }
 
         public Texture2D texture
         {
-            get { return Texture2D.FromPng(bytes) ?? new Texture2D(8, 8); }
+            get { return Texture2D.FromPng(_bytes) ?? new Texture2D(8, 8); }
         }
 
         public override bool keepWaiting { get { return !_isDone; } }
@@ -45,29 +37,25 @@ namespace UnityEngine.Networking
             try
             {
                 var uri = new Uri(address);
-                if (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps)
+                if (uri.IsFile)
+                {
+                    _bytes = await File.ReadAllBytesAsync(uri.LocalPath);
+                }
+                else
                 {
                     using (HttpResponseMessage response = await _client.GetAsync(uri))
                     {
                         _bytes = await response.Content.ReadAsByteArrayAsync();
                         if (!response.IsSuccessStatusCode)
                         {
-                            _error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                            error = (int)response.StatusCode + " " + response.ReasonPhrase;
                         }
                     }
-                }
-                else if (uri.IsFile)
-                {
-                    _bytes = await File.ReadAllBytesAsync(uri.LocalPath);
-                }
-                else
-                {
-                    _error = "Unsupported URL";
                 }
             }
             catch (Exception e)
             {
-                _error = e.Message;
+                error = e.Message;
             }
             _isDone = true;
         }

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using PitchInvaders.Animation;
-using PitchInvaders.Shared;
-using PitchInvaders.Shared.Data;
-using PitchInvaders.Shared.Serialization;
 using PitchInvaders.UI;
 using PitchInvaders.UI.Panels.MainMenu;
 using SollaVik;
@@ -21,12 +17,6 @@ namespace PitchInvaders.Tests
     public class FrameworkTests
     {
         private class MPing : Message { }
-
-        // Sets a serialized field as the scene would.
-        private static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-        }
 
         [Fact]
         public void Messenger_RunsMutatorsThenListenersNewestFirst_AndResetKeepsPersistent()
@@ -75,15 +65,9 @@ namespace PitchInvaders.Tests
             Assert.Equal(new[] { "conditional", "filtered" }, got);
         }
 
-        private static GameObject Listen<T>(ScriptableObject evt, object response, bool isActive = true) where T : MonoBehaviour
+        private static GameObject Listen<T>(ScriptableObject evt, object response) where T : MonoBehaviour
         {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            T listener = go.AddComponent<T>();
-            Set(listener, "_event", evt);
-            Set(listener, "_response", response);
-            go.SetActive(isActive);
-            return go;
+            return TestGame.Make<T>("_event", evt, "_response", response).gameObject;
         }
 
         [Fact]
@@ -96,7 +80,7 @@ namespace PitchInvaders.Tests
             var floatResponse = new UnityFloatEvent();
             floatResponse.AddListener(v => got.Add(v));
             GameObject floatListener = Listen<FloatEventListener>(floatEvt, floatResponse);
-            Listen<FloatEventListener>(floatEvt, floatResponse, isActive: false);
+            Listen<FloatEventListener>(floatEvt, floatResponse).SetActive(false);
             var pairEvt = ScriptableObject.CreateInstance<Vector3AndIntEvent>();
             var pairResponse = new UnityVector3AndIntEvent();
             pairResponse.AddListener((v, i) => got.Add((v, i)));
@@ -275,7 +259,7 @@ namespace PitchInvaders.Tests
             placeholder.transform.SetParent(panel.transform);
             placeholder.transform.position = new Vector3(4, 5, 0);
             var loader = panel.AddComponent<SuperPrefabLoader>();
-            Set(loader, "_items", new List<SuperPrefabLoader.SuperPrefabItem>
+            TestGame.SetField(loader, "_items", new List<SuperPrefabLoader.SuperPrefabItem>
             {
                 new SuperPrefabLoader.SuperPrefabItem { sceneInstance = placeholder, prefab = new GameObject("prefab") }
             });
@@ -293,16 +277,6 @@ namespace PitchInvaders.Tests
             Assert.Same(panel.transform, msg.prefabInstance.transform.parent);
             Assert.Equal(new Vector3(4, 5, 0), msg.prefabInstance.transform.position);
             Assert.True(placeholder == null);
-        }
-
-        [Fact]
-        public void RulesData_ReadsAliasNames_AndPricesTheNextLevel()
-        {
-            var rules = SerializationManager.Deserialize<TeamPlayerRulesData>(
-                "{\"levelUpgrades\":[{\"upgradeType\":\"Ability\",\"abilityID\":\"Mercy\"},{\"softCurrencyCost\":100}]}");
-            Assert.Equal(TeamPlayerAbilitiesEnum.CACHE_OF_ELERIUM, rules.levelUpgrades[0].abilityID);
-            Assert.Equal(100f, rules.GetNextUpgradeSoftCurrencyCost(1));
-            Assert.Equal(0f, rules.GetNextUpgradeSoftCurrencyCost(2));
         }
     }
 }

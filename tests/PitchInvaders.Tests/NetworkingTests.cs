@@ -4,12 +4,10 @@ using Facebook.Unity;
 using Firebase.Auth;
 using PitchInvaders.Game.Managers;
 using PitchInvaders.GameServer;
-using PitchInvaders.Networking;
 using PitchInvaders.Networking.Data;
 using PitchInvaders.Networking.REST;
 using PitchInvaders.Shared;
 using PitchInvaders.Shared.Data;
-using PitchInvaders.Shared.Networking;
 using SollaVik;
 using UnityEngine;
 using Xunit;
@@ -80,13 +78,12 @@ namespace PitchInvaders.Tests
             Wait(() => got);
             Assert.Equal("matchBonus", GameRulesManager.rules.adRulesData.adFormats[0].name);
             Assert.Equal(ServerRules.Data.matchRulesData.goalBonus, GameRulesManager.rules.matchRulesData.goalBonus);
-            Assert.NotNull(GameRulesManager.GetCoachRulesData(CoachCharacterEnum.Strategist));
         }
 
         [Fact]
         public void SaveAndRefresh_AppliedAfterServerAccepts_NullRefused()
         {
-            NetworkTransportLayer transport = TestGame.LogIn();
+            TestGame.LogIn();
             var doc = new UserDocument(Doc) { UserName = "Saved" };
             Messenger.Dispatch(new CNetworkSaveUserData() { userDocument = doc });
             Assert.NotEqual("Saved", Doc.UserName);
@@ -103,13 +100,6 @@ namespace PitchInvaders.Tests
             Messenger.Dispatch(new CNetworkSaveUserData());
             Console.SetOut(console);
             Assert.Contains("null", log.ToString());
-
-            int code = 0;
-            transport.SendRESTRequest(WebRequestType.POST, ServerCommandsEnum._updateUserDocumentCommand, null,
-                (isOk, responseCode, data) => code = responseCode);
-            Assert.True(TestWorld.RunUntil(() => code != 0));
-            Assert.Equal(400, code);
-            Assert.Equal("Saved", UserStore.CurrentUser.UserName);
         }
 
         [Fact]

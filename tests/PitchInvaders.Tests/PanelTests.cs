@@ -175,7 +175,6 @@ namespace PitchInvaders.Tests
         public void Alerts_QueueUntilAPanelShowsThem_OneAtATime()
         {
             TestWorld.Reset();
-            PitchInvaders.UIController.Show<AlertPanel>();
             AlertPanel.AddAlert("A", "first", ErrorCode.Unknown, "Ok");
             AlertPanel.AddAlert("B", "second", ErrorCode.NotEnoughCurrency, "Fine");
             var alert = Make<AlertPanel>();
@@ -199,7 +198,7 @@ namespace PitchInvaders.Tests
             return panel;
         }
 
-        private static T Make<T>() where T : Component => (T)Make(typeof(T));
+        internal static T Make<T>() where T : Component => (T)Make(typeof(T));
 
         /// <summary>
         /// A component on an inactive object whose empty reference fields get fresh parts (lists

@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Reflection;
 using PitchInvaders.GameInput;
 using PitchInvaders.GameServer;
 using PitchInvaders.Networking.Data;
@@ -144,33 +142,14 @@ namespace PitchInvaders.Tests
         private static T[] Row<T>(int count, float y) where T : Component =>
             Enumerable.Range(0, count).Select(i => Make<T>(new Vector2(200 + 300 * i, y))).ToArray();
 
-        /// <summary>A component whose serialized references are filled before its Awake, as in a prefab.</summary>
+        /// <summary>A component filled as a prefab would be, a 200 x 200 rect at the position.</summary>
         private static T Make<T>(Vector2 position) where T : Component
         {
-            var go = new GameObject();
-            go.SetActive(false);
-            ((RectTransform)go.transform).anchoredPosition = position;
-            ((RectTransform)go.transform).sizeDelta = new Vector2(200, 200);
-            T component = go.AddComponent<T>();
-            Fill(component);
-            go.SetActive(true);
+            T component = PanelTests.Make<T>();
+            var rect = (RectTransform)component.transform;
+            rect.anchoredPosition = position;
+            rect.sizeDelta = new Vector2(200, 200);
             return component;
-        }
-
-        private static object Fill(object target)
-        {
-            for (Type t = target.GetType(); t.Assembly == typeof(TeamSetupPanel).Assembly; t = t.BaseType)
-            {
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
-                {
-                    if (f.GetValue(target) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
-                    Type type = f.FieldType;
-                    if (type == typeof(GameObject)) f.SetValue(target, new GameObject());
-                    else if (typeof(ScriptableObject).IsAssignableFrom(type)) f.SetValue(target, ScriptableObject.CreateInstance(type));
-                    else if (typeof(Component).IsAssignableFrom(type)) f.SetValue(target, Fill(new GameObject().AddComponent(type)));
-                }
-            }
-            return target;
         }
     }
 }

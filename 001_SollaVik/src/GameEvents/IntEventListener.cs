@@ -3,7 +3,7 @@ using UnityEngine;
 namespace SollaVik.GameEvents
 {
     /// <summary>
-    /// Lets a scene object react to a IntEvent asset from the inspector: while enabled it
+    /// Lets a scene object react to an IntEvent asset from the inspector: while enabled it
     /// is registered with the asset and passes each payload to its response.
     /// </summary>
     public class IntEventListener : MonoBehaviour

@@ -46,9 +46,8 @@ namespace SollaVik.Localisation
         /// </summary>
         public static string GetTextDataFromUI(List<string> nodeIds, bool isRandom = false)
         {
-            if (_settings == null)
+            if (_filesById.Count == 0)
             {
-                _settings = Resources.Load<LocalisationSettings>(SettingsPath);
                 LoadLanguage(Application.systemLanguage);
             }
 
@@ -79,11 +78,6 @@ namespace SollaVik.Localisation
         /// </summary>
         public static void SetLanguage(SystemLanguage languageID)
         {
-            if (_settings == null)
-            {
-                _settings = Resources.Load<LocalisationSettings>(SettingsPath);
-            }
-
             LoadLanguage(languageID);
 
             Messenger.Dispatch(_changeMsg);
@@ -95,6 +89,11 @@ namespace SollaVik.Localisation
 
         private static void LoadLanguage(SystemLanguage languageID)
         {
+            if (_settings == null)
+            {
+                _settings = Resources.Load<LocalisationSettings>(SettingsPath);
+            }
+
             LanguageData languageData = _settings.GetLanguageData(languageID);
 
             _filesById.Clear();

@@ -22,7 +22,7 @@ namespace PitchInvaders.Shared.Data
         /// </summary>
         public float GetNextUpgradeSoftCurrencyCost(int level)
         {
-            return level >= 1 && level < levelUpgrades.Count ? levelUpgrades[level].softCurrencyCost : 0;
+            return level < levelUpgrades.Count ? levelUpgrades[level].softCurrencyCost : 0;
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace PitchInvaders.Shared.Data
 {
@@ -98,25 +99,15 @@ namespace PitchInvaders.Shared.Data
             League = other.League;
             SoftCurrency = other.SoftCurrency;
             HardCurrency = other.HardCurrency;
-            Coaches = CopyArray(other.Coaches, coach => new CoachDocument(coach));
-            Players = CopyArray(other.Players, player => new PlayerDocument(player));
-            Items = CopyArray(other.Items, item => item);
+            Coaches = other.Coaches?.Select(coach => new CoachDocument(coach)).ToArray();
+            Players = other.Players?.Select(player => new PlayerDocument(player)).ToArray();
+            Items = (string[])other.Items?.Clone();
             NumAssignedQuestIds = other.NumAssignedQuestIds;
-            AssignedQuestIds = CopyArray(other.AssignedQuestIds, id => id);
+            AssignedQuestIds = (string[])other.AssignedQuestIds?.Clone();
             NumTrainingGPlayerSlots = other.NumTrainingGPlayerSlots;
-            TrainingGPlayerId = CopyArray(other.TrainingGPlayerId, id => id);
+            TrainingGPlayerId = (string[])other.TrainingGPlayerId?.Clone();
             NumAdPlayTimes = other.NumAdPlayTimes;
-            AdPlayTimes = CopyArray(other.AdPlayTimes, times => new AdPlayTimesDocument(times));
-        }
-
-        private static T[] CopyArray<T>(T[] source, Func<T, T> copy)
-        {
-            if (source == null)
-            {
-                return null;
-            }
-
-            return Array.ConvertAll(source, element => element == null ? element : copy(element));
+            AdPlayTimes = (AdPlayTimesDocument[])other.AdPlayTimes?.Clone();
         }
     }
 }

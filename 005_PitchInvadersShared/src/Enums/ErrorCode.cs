@@ -6,8 +6,6 @@ namespace PitchInvaders.Shared
     public enum ErrorCode
     {
         Unknown = 0,
-        NotEnoughCurrency,
-        NotOwned,
-        InvalidRequest
+        NotEnoughCurrency
     }
 }

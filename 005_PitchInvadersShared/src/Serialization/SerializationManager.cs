@@ -19,16 +19,8 @@ namespace PitchInvaders.Shared.Serialization
             return JsonConvert.SerializeObject(value, _settings);
         }
 
-        /// <summary>
-        /// Null or empty text gives the type's default.
-        /// </summary>
         public static T Deserialize<T>(string json)
         {
-            if (string.IsNullOrEmpty(json))
-            {
-                return default(T);
-            }
-
             return JsonConvert.DeserializeObject<T>(json, _settings);
         }
     }

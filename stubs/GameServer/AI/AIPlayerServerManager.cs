@@ -1,7 +1,7 @@
 // Stands in for the match server's AI player: instead of searching the physics for the best move,
 // it takes its players in turn and uses the newest ability each one's level gives.
 
-using System;
+using System.Linq;
 using PitchInvaders.Shared;
 using PitchInvaders.Shared.Data;
 using PitchInvaders.Transport;
@@ -28,35 +28,23 @@ namespace PitchInvaders.GameServer.AI
         }
 
         /// <summary>
-        /// The n-th move of a turn goes to the n-th player with an ability; with no move left, or
-        /// no player able to act, the side skips.
+        /// The n-th move of a turn goes to the n-th player; with no move left the side skips.
         /// </summary>
         public void Think(ClientGameTurnData turnData)
         {
-            _triggerAction = new ClientSkipTurnAction();
-
             if (turnData.movesRemaining <= 0)
             {
+                _triggerAction = new ClientSkipTurnAction();
                 return;
             }
 
             ServerTeamPlayerData[] players = (_isHomeTeam ? _matchSetupData.homeTeam : _matchSetupData.awayTeam).players;
-            int movesDone = turnData.movesTotal - turnData.movesRemaining;
-
-            for (int i = 0; i < players.Length; i++)
+            int slot = (turnData.movesTotal - turnData.movesRemaining) % players.Length;
+            _triggerAction = new ClientPlayerTriggerAction()
             {
-                int slot = (movesDone + i) % players.Length;
-                TeamPlayerAbilitiesEnum? abilityID = GetNewestAbility(players[slot]);
-                if (abilityID.HasValue)
-                {
-                    _triggerAction = new ClientPlayerTriggerAction()
-                    {
-                        abilityID = abilityID.Value,
-                        physicsID = _environment.GetPhysicsID(_isHomeTeam, slot)
-                    };
-                    return;
-                }
-            }
+                abilityID = GetNewestAbility(players[slot]),
+                physicsID = _environment.GetPhysicsID(_isHomeTeam, slot)
+            };
         }
 
         public ClientBaseTriggerAction GetTriggerAction()
@@ -65,28 +53,14 @@ namespace PitchInvaders.GameServer.AI
         }
 
         /// <summary>
-        /// The ability of the highest NEW_ABILITY level the player has reached, or null when it
-        /// has none.
+        /// The ability of the highest NEW_ABILITY level the player has reached; every character
+        /// gains one at level 1.
         /// </summary>
-        private TeamPlayerAbilitiesEnum? GetNewestAbility(ServerTeamPlayerData player)
+        private TeamPlayerAbilitiesEnum GetNewestAbility(ServerTeamPlayerData player)
         {
             TeamPlayerRulesData rules = _rulesData.teamPlayerRules.Find(r => r.character == player.character);
-            if (rules == null)
-            {
-                return null;
-            }
-
-            TeamPlayerAbilitiesEnum? abilityID = null;
-            int levels = Math.Min(player.level, rules.levelUpgrades.Count);
-            for (int i = 0; i < levels; i++)
-            {
-                if (rules.levelUpgrades[i].upgradeType == TeamPlayerLevelUpgradeEnum.NEW_ABILITY)
-                {
-                    abilityID = rules.levelUpgrades[i].abilityID;
-                }
-            }
-
-            return abilityID;
+            return rules.levelUpgrades.Take(player.level)
+                .Last(upgrade => upgrade.upgradeType == TeamPlayerLevelUpgradeEnum.NEW_ABILITY).abilityID;
         }
     }
 }

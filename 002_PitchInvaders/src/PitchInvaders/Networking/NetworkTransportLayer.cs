@@ -50,7 +50,7 @@ namespace PitchInvaders.Networking
         }
 
         /// <summary>
-        /// A GET sends no body; a POST sends the request as JSON. The callback may be null.
+        /// A GET sends no body; a POST sends the request as JSON.
         /// </summary>
         public void SendRESTRequest(WebRequestType type, ServerCommandsEnum command, object request,
             RestRequestCallback callback)
@@ -88,10 +88,7 @@ namespace PitchInvaders.Networking
                     Debug.LogError("NetworkTransportLayer: " + command + " failed: " + e.Message);
                 }
 
-                if (callback != null)
-                {
-                    _answers.Enqueue(() => callback(isOk, code, data));
-                }
+                _answers.Enqueue(() => callback(isOk, code, data));
             });
         }
     }

@@ -48,7 +48,7 @@ namespace PitchInvaders.ServerREST
 
         private void OnStoreItemsResponse(bool isOk, int responseCode, byte[] data)
         {
-            if (!isOk || data == null)
+            if (!isOk)
             {
                 return;
             }

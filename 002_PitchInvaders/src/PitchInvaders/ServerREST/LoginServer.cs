@@ -48,7 +48,7 @@ namespace PitchInvaders.ServerREST
                 return null;
             }
 
-            return new List<string>(doc.Items ?? new string[0]);
+            return new List<string>(doc.Items);
         }
 
         public float GetSoftCurrencyBalance()

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PitchInvaders.UI.Panels;
-using UnityEngine;
 
 namespace PitchInvaders
 {
@@ -20,20 +19,8 @@ namespace PitchInvaders
         }
 
         /// <summary>
-        /// Only forgets the panel if it is still the one registered for its type, so a destroyed
-        /// old panel cannot drop its replacement.
-        /// </summary>
-        public static void UnregisterPanel(BasePanel panel)
-        {
-            BasePanel registered;
-            if (_panels.TryGetValue(panel.GetType(), out registered) && registered == panel)
-            {
-                _panels.Remove(panel.GetType());
-            }
-        }
-
-        /// <summary>
-        /// Returns null when no panel of that type has registered.
+        /// Returns null when no panel of that type has registered; a registered panel destroyed
+        /// since then compares equal to null, as any destroyed object does.
         /// </summary>
         public static T GetPanel<T>() where T : BasePanel
         {
@@ -44,26 +31,12 @@ namespace PitchInvaders
 
         public static void Show<T>() where T : BasePanel
         {
-            T panel = GetPanel<T>();
-            if (panel == null)
-            {
-                Debug.LogWarning("UIController: no " + typeof(T).Name + " is registered to show.");
-                return;
-            }
-
-            panel.Show();
+            GetPanel<T>().Show();
         }
 
         public static void Hide<T>() where T : BasePanel
         {
-            T panel = GetPanel<T>();
-            if (panel == null)
-            {
-                Debug.LogWarning("UIController: no " + typeof(T).Name + " is registered to hide.");
-                return;
-            }
-
-            panel.Hide();
+            GetPanel<T>().Hide();
         }
     }
 }

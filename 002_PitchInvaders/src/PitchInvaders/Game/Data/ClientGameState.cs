@@ -12,7 +12,6 @@ namespace PitchInvaders.Game.Data
     public static class ClientGameState
     {
         private static bool _hasInitialised;
-        private static bool _hasSentGameComplete;
         private static CNetworkGameComplete _gameCompleteMsg = new CNetworkGameComplete();
 
         /// <summary>
@@ -21,17 +20,21 @@ namespace PitchInvaders.Game.Data
         /// </summary>
         public static bool isRunningLocalSimulator;
         public static bool isConnectingSpecificMatch;
-        public static string reconnectMatchId = string.Empty;
+        public static string reconnectMatchId;
 
         public static bool isHomeTeam;
-        public static TeamsEnum currentClientTeam;
-        public static TeamsEnum oppositeClientTeam;
 
+        /// <summary>
+        /// Null from the start of a match until its first turn data.
+        /// </summary>
         public static ClientGameTurnData currentTurnData;
-        public static TeamsEnum currentTurnActiveTeam;
-        public static float currentTeamMana;
-        public static float oppositionTeamMana;
-        public static bool isGameComplete;
+
+        public static TeamsEnum currentClientTeam => isHomeTeam ? TeamsEnum.home : TeamsEnum.away;
+        public static TeamsEnum oppositeClientTeam => isHomeTeam ? TeamsEnum.away : TeamsEnum.home;
+        public static TeamsEnum currentTurnActiveTeam => currentTurnData.isHomeTeamActive ? TeamsEnum.home : TeamsEnum.away;
+        public static float currentTeamMana => currentTurnData == null ? 0 : isHomeTeam ? currentTurnData.homeTeamMana : currentTurnData.awayTeamMana;
+        public static float oppositionTeamMana => currentTurnData == null ? 0 : isHomeTeam ? currentTurnData.awayTeamMana : currentTurnData.homeTeamMana;
+        public static bool isGameComplete => currentTurnData != null && currentTurnData.isGameComplete;
 
         /// <summary>
         /// Registers the mutators; later calls do nothing, as a mutator cannot be added twice.
@@ -56,10 +59,6 @@ namespace PitchInvaders.Game.Data
         {
             isRunningLocalSimulator = isLocal;
             currentTurnData = null;
-            currentTeamMana = 0;
-            oppositionTeamMana = 0;
-            isGameComplete = false;
-            _hasSentGameComplete = false;
         }
 
         #region Mutators
@@ -80,24 +79,19 @@ namespace PitchInvaders.Game.Data
         private static void OnClientTeamSetup(NClientTeamSetup msg)
         {
             isHomeTeam = msg.data.homeTeam.userId == NetworkUserData.GetUserDocument().UserId;
-            currentClientTeam = isHomeTeam ? TeamsEnum.home : TeamsEnum.away;
-            oppositeClientTeam = isHomeTeam ? TeamsEnum.away : TeamsEnum.home;
         }
 
+        /// <summary>
+        /// Sends CNetworkGameComplete on the first turn data that ends the game, so the profile is
+        /// fetched once.
+        /// </summary>
         private static void OnNewTurnData(CNewTurnData msg)
         {
-            ClientGameTurnData turnData = msg.turnData;
+            bool wasGameComplete = isGameComplete;
+            currentTurnData = msg.turnData;
 
-            currentTurnData = turnData;
-            currentTurnActiveTeam = turnData.isHomeTeamActive ? TeamsEnum.home : TeamsEnum.away;
-            currentTeamMana = isHomeTeam ? turnData.homeTeamMana : turnData.awayTeamMana;
-            oppositionTeamMana = isHomeTeam ? turnData.awayTeamMana : turnData.homeTeamMana;
-            isGameComplete = turnData.isGameComplete;
-
-            // Sent on the first turn data that ends the game, so the profile is fetched once.
-            if (isGameComplete && !_hasSentGameComplete)
+            if (isGameComplete && !wasGameComplete)
             {
-                _hasSentGameComplete = true;
                 Messenger.Dispatch(_gameCompleteMsg);
             }
         }

@@ -115,22 +115,12 @@ namespace PitchInvaders.Networking.Data
         /// </summary>
         public static PlayerDocument GetPlayerDocument(TeamPlayerCharacterEnum character)
         {
-            if (_userDocument == null || _userDocument.Players == null)
-            {
-                return null;
-            }
-
-            return Array.Find(_userDocument.Players, p => p != null && p.Character == character);
+            return _userDocument == null ? null : Array.Find(_userDocument.Players, p => p.Character == character);
         }
 
         public static CoachDocument GetCoachDocument(CoachCharacterEnum character)
         {
-            if (_userDocument == null || _userDocument.Coaches == null)
-            {
-                return null;
-            }
-
-            return Array.Find(_userDocument.Coaches, c => c != null && c.Character == character);
+            return _userDocument == null ? null : Array.Find(_userDocument.Coaches, c => c.Character == character);
         }
 
         /// <summary>

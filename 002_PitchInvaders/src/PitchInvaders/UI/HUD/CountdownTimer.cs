@@ -54,12 +54,15 @@ namespace PitchInvaders.UI.HUD
             currentTime = Mathf.Max(0.0f, currentTime - Time.deltaTime);
             _lbl.text = Mathf.CeilToInt(currentTime).ToString();
 
-            if (!_isWarning && currentTime <= _warningTime)
+            if (currentTime <= _warningTime)
             {
                 SetWarning(true);
             }
         }
 
+        /// <summary>
+        /// Dispatches only on a change, so listeners hear each switch once.
+        /// </summary>
         private void SetWarning(bool isWarning)
         {
             if (_isWarning == isWarning)

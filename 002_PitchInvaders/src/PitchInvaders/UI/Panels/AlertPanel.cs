@@ -28,7 +28,6 @@ namespace PitchInvaders.UI.Panels
         {
             public string title;
             public string body;
-            public ErrorCode errorCode;
             public string buttonText;
         }
 
@@ -62,7 +61,7 @@ namespace PitchInvaders.UI.Panels
         {
             Debug.LogWarning("Alert (" + errorCode + "): " + title + " " + body);
 
-            _alerts.Enqueue(new AlertData() { title = title, body = body, errorCode = errorCode, buttonText = buttonText });
+            _alerts.Enqueue(new AlertData() { title = title, body = body, buttonText = buttonText });
 
             // An alert already on screen keeps it; the new one waits for the close button.
             AlertPanel panel = UIController.GetPanel<AlertPanel>();

@@ -18,11 +18,6 @@ namespace PitchInvaders.UI.Panels
             Initialise();
         }
 
-        private void OnDestroy()
-        {
-            UIController.UnregisterPanel(this);
-        }
-
         #endregion
 
         #region Initialise

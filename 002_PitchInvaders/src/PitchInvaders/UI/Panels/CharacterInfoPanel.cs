@@ -1,7 +1,6 @@
 using SollaVik;
 using SollaVik.UI.Buttons;
 using PitchInvaders.Networking.Data;
-using PitchInvaders.Shared;
 using PitchInvaders.UI.Panels.Card;
 using UnityEngine;
 
@@ -33,6 +32,9 @@ namespace PitchInvaders.UI.Panels
             _playerCard.Initialise();
             _coachCard.Initialise();
 
+            // The card still hides stamina for a player not bought.
+            _playerCard.isShowingStamina = true;
+
             _btnClose.OnClickDelayed += OnClickCloseHandler;
 
             // Persistent listeners keep working while the panel is hidden, so a card tap can open
@@ -43,51 +45,33 @@ namespace PitchInvaders.UI.Panels
 
         #endregion
 
-        #region Public Methods
-
-        public void SetPlayerData(TeamsEnum teamID, TeamPlayerCharacterEnum playerID)
-        {
-            _playerCard.gameObject.SetActive(true);
-            _coachCard.gameObject.SetActive(false);
-
-            bool ownsItem = NetworkStoreData.CheckIsItemOwned(playerID);
-
-            // Stamina belongs to owned players only.
-            _playerCard.isShowingStamina = ownsItem;
-            _playerCard.SetData(teamID,
-                                playerID,
-                                NetworkUserData.GetPlayerLevel(playerID),
-                                ownsItem,
-                                NetworkUserData.GetPlayerExperience(playerID),
-                                ownsItem ? NetworkUserData.GetPlayerStamina(playerID) : null);
-        }
-
-        public void SetCoachData(TeamsEnum teamID, CoachCharacterEnum coachID)
-        {
-            _playerCard.gameObject.SetActive(false);
-            _coachCard.gameObject.SetActive(true);
-
-            _coachCard.SetData(teamID,
-                               coachID,
-                               NetworkUserData.GetCoachLevel(coachID),
-                               NetworkStoreData.CheckIsItemOwned(coachID),
-                               NetworkUserData.GetCoachExperience(coachID));
-        }
-
-        #endregion
-
         #region Event Handlers
 
         private void OnTriggerPlayerPanel(CTriggerPlayerInfoPanel msg)
         {
-            SetPlayerData(msg.teamID, msg.playerID);
+            _playerCard.gameObject.SetActive(true);
+            _coachCard.gameObject.SetActive(false);
+
+            _playerCard.SetData(msg.teamID,
+                                msg.playerID,
+                                NetworkUserData.GetPlayerLevel(msg.playerID),
+                                NetworkStoreData.CheckIsItemOwned(msg.playerID),
+                                NetworkUserData.GetPlayerExperience(msg.playerID),
+                                NetworkUserData.GetPlayerStamina(msg.playerID));
 
             Show();
         }
 
         private void OnTriggerCoachPanel(CTriggerCoachInfoPanel msg)
         {
-            SetCoachData(msg.teamID, msg.coachID);
+            _playerCard.gameObject.SetActive(false);
+            _coachCard.gameObject.SetActive(true);
+
+            _coachCard.SetData(msg.teamID,
+                               msg.coachID,
+                               NetworkUserData.GetCoachLevel(msg.coachID),
+                               NetworkStoreData.CheckIsItemOwned(msg.coachID),
+                               NetworkUserData.GetCoachExperience(msg.coachID));
 
             Show();
         }

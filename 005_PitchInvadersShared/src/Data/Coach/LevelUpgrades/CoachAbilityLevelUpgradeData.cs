@@ -9,7 +9,6 @@ namespace PitchInvaders.Shared.Data.Coach.LevelUpgrades
     [Serializable]
     public class CoachAbilityLevelUpgradeData
     {
-        public CoachAbilitiesEnum abilityID;
         public int amount;
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DG.Tweening;
 using Sirenix.OdinInspector;
 using SollaVik;
 using SollaVik.Localisation;
@@ -7,13 +6,12 @@ using PitchInvaders.ScriptableObjects.Client;
 using PitchInvaders.Shared;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace PitchInvaders.UI.Panels.Card
 {
     /// <summary>
     /// Common part of every character card and slot: the name label, the team, the player or
-    /// coach shown, one banner and one blocker at a time, and the enabled look. Initialise runs
+    /// coach shown, one banner and one blocker at a time, and the enabled state. Initialise runs
     /// from Awake and may also be called by the owning panel; it runs InternalInitialise once.
     /// </summary>
     public class BaseCard : MonoBehaviour
@@ -25,18 +23,6 @@ namespace PitchInvaders.UI.Panels.Card
         [BoxGroup("Card Elements")]
         [SerializeField]
         protected TeamSettings _teamSettings;
-
-        /// <summary>
-        /// Drawn over the card and faded in while it is disabled. Slots and the dragged card have
-        /// none, so it may be left empty.
-        /// </summary>
-        [BoxGroup("Card Elements")]
-        [SerializeField]
-        private Image _disabledOverlay;
-
-        [BoxGroup("Card Elements")]
-        [SerializeField]
-        private float _disabledOverlayAlpha = 0.6f;
 
         [BoxGroup("Banner Elements")]
         [SerializeField]
@@ -57,8 +43,6 @@ namespace PitchInvaders.UI.Panels.Card
         [BoxGroup("Blocker Elements")]
         [SerializeField]
         private GameObject _blockerStaminaExhaustion;
-
-        private const float EnableFadeDuration = 0.2f;
 
         private bool _isInitialised;
 
@@ -128,27 +112,12 @@ namespace PitchInvaders.UI.Panels.Card
         }
 
         /// <summary>
-        /// Fades the disabled overlay out or in; instant sets it at once, for set-up.
+        /// instant is what set-up code passes to skip a fade; no card here fades, so every call
+        /// takes effect at once.
         /// </summary>
         public void SetEnabled(bool isEnabled, bool instant = false)
         {
             this.isEnabled = isEnabled;
-
-            if (_disabledOverlay == null) return;
-
-            float alpha = isEnabled ? 0.0f : _disabledOverlayAlpha;
-
-            _disabledOverlay.DOKill();
-            if (instant)
-            {
-                Color colour = _disabledOverlay.color;
-                colour.a = alpha;
-                _disabledOverlay.color = colour;
-            }
-            else
-            {
-                _disabledOverlay.DOFade(alpha, EnableFadeDuration);
-            }
         }
 
         #endregion

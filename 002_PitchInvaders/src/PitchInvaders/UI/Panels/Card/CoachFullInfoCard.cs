@@ -25,43 +25,35 @@ namespace PitchInvaders.UI.Panels.Card
         {
             base.SetData(teamID, coachID, level, isBought, experiencePercent, isTraining, isInSquad);
 
-            CoachLevelUpgradeAbilityData activeLevel = GetActiveAbilityLevel(GameRulesManager.GetCoachRulesData(coachID).levelUpgrades);
+            CoachAbilitiesEnum abilityID = GetActiveAbility(GameRulesManager.GetCoachRulesData(coachID).levelUpgrades);
 
-            _abilityDetails.gameObject.SetActive(activeLevel != null);
-            if (activeLevel != null)
+            _abilityDetails.gameObject.SetActive(abilityID != CoachAbilitiesEnum.None);
+            if (abilityID != CoachAbilitiesEnum.None)
             {
-                _abilityDetails.SetData(GetTeamColour(), activeLevel.abilityID);
+                _abilityDetails.SetData(GetTeamColour(), abilityID);
             }
         }
 
         /// <summary>
-        /// The first level granting an ability other than Food; Food (mana) only when the coach
-        /// has nothing else. Null when every level grants None.
+        /// The first ability a level grants other than Food; Food (mana) only when the coach has
+        /// nothing else, None when no level grants one.
         /// </summary>
-        private static CoachLevelUpgradeAbilityData GetActiveAbilityLevel(List<CoachLevelUpgradeAbilityData> levelUpgrades)
+        private static CoachAbilitiesEnum GetActiveAbility(List<CoachLevelUpgradeAbilityData> levelUpgrades)
         {
-            CoachLevelUpgradeAbilityData foodLevel = null;
-            int count = levelUpgrades.Count;
-            for (int i = 0; i < count; i++)
+            CoachAbilitiesEnum activeAbility = CoachAbilitiesEnum.None;
+            foreach (CoachLevelUpgradeAbilityData level in levelUpgrades)
             {
-                CoachLevelUpgradeAbilityData level = levelUpgrades[i];
-                if (level.abilityID == CoachAbilitiesEnum.None)
+                if (level.abilityID == CoachAbilitiesEnum.Food)
                 {
-                    continue;
+                    activeAbility = CoachAbilitiesEnum.Food;
                 }
-
-                if (level.abilityID != CoachAbilitiesEnum.Food)
+                else if (level.abilityID != CoachAbilitiesEnum.None)
                 {
-                    return level;
-                }
-
-                if (foodLevel == null)
-                {
-                    foodLevel = level;
+                    return level.abilityID;
                 }
             }
 
-            return foodLevel;
+            return activeAbility;
         }
     }
 }

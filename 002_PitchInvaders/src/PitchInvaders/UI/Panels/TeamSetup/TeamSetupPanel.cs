@@ -42,7 +42,6 @@ namespace PitchInvaders.UI.Panels.TeamSetup
 
         private static CNetworkSaveUserData _saveMsg = new CNetworkSaveUserData();
 
-        private bool _isDragActive;
         /// <summary>
         /// Set once the pointer leaves the tap area, so the source card stops treating the release
         /// as a tap.
@@ -54,7 +53,8 @@ namespace PitchInvaders.UI.Panels.TeamSetup
 
         private void Update()
         {
-            if (!_isDragActive)
+            // The draggable card is shown exactly while a drag is on.
+            if (!_draggableCard.gameObject.activeSelf)
             {
                 return;
             }
@@ -224,7 +224,6 @@ namespace PitchInvaders.UI.Panels.TeamSetup
 
         private void StartDrag(Vector2 position)
         {
-            _isDragActive = true;
             _hasMovedPastTap = false;
             _dragStartPosition = position;
 
@@ -236,7 +235,7 @@ namespace PitchInvaders.UI.Panels.TeamSetup
             Messenger.AddListener<NInputTouchUp>(OnTouchUp);
         }
 
-        private bool IsWithinTap(Vector2 delta)
+        private static bool IsWithinTap(Vector2 delta)
         {
             float screenWidth = Screen.width;
             return Mathf.Abs(delta.x / screenWidth) < TapTolerance && Mathf.Abs(delta.y / screenWidth) < TapTolerance;
@@ -246,7 +245,6 @@ namespace PitchInvaders.UI.Panels.TeamSetup
         {
             Messenger.RemoveListener<NInputTouchUp>(OnTouchUp);
 
-            _isDragActive = false;
             _draggableCard.gameObject.SetActive(false);
 
             if (_draggableCard.currentPlayerID != TeamPlayerCharacterEnum.none)
@@ -336,7 +334,7 @@ namespace PitchInvaders.UI.Panels.TeamSetup
             SaveTeamSetup();
         }
 
-        private bool ContainsPoint(Component slot, Vector2 position)
+        private static bool ContainsPoint(Component slot, Vector2 position)
         {
             return RectTransformUtility.RectangleContainsScreenPoint(slot.GetComponent<RectTransform>(), position);
         }
