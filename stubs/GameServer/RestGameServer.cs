@@ -159,6 +159,10 @@ namespace PitchInvaders.GameServer
 
                 case ServerCommandsEnum._softPurchaseCommand:
                     StoreItemDocument item = FindItem(SerializationManager.Deserialize<string>(body));
+                    if (user.Items.Contains(item.ItemId))
+                    {
+                        return (409, "item already owned");
+                    }
                     if (user.SoftCurrency < item.SoftPrice)
                     {
                         return (402, "not enough soft currency");
@@ -170,6 +174,10 @@ namespace PitchInvaders.GameServer
                 default:
                     // The hard purchase, the one command left.
                     PurchaseReceipt receipt = SerializationManager.Deserialize<PurchaseReceipt>(body);
+                    if (user.Items.Contains(receipt.ItemId))
+                    {
+                        return (409, "item already owned");
+                    }
                     if (!AppStore.IsPaid(receipt))
                     {
                         return (402, "receipt not paid");

@@ -163,6 +163,12 @@ namespace PitchInvaders.Tests
             Assert.True(TestWorld.RunUntil(() => NetworkStoreData.CheckIsItemOwned(TeamPlayerCharacterEnum.Spark)));
             Assert.Equal(200, Doc.SoftCurrency);
 
+            // An owned item is refused and costs nothing.
+            panel.ItemIdToPurchase = "Rocket";
+            Assert.False(Listen<NNetworkPurchaseComplete>(panel.PurchaseItemSoft).isOk);
+            Assert.Equal(200, UserStore.CurrentUser.SoftCurrency);
+            Assert.Single(UserStore.CurrentUser.Players, p => p.Character == TeamPlayerCharacterEnum.Rocket);
+
             panel.ItemIdToPurchase = "Drillmaster";
             Assert.False(Listen<NNetworkPurchaseComplete>(panel.PurchaseItemHard).isOk);
             Assert.DoesNotContain("Drillmaster", UserStore.CurrentUser.Items);

@@ -169,6 +169,11 @@ namespace PitchInvaders.Tests
             Assert.Equal(100, F<RectTransform>(F<LevelIndicator>(coach, "_levelIndicator"), "_fillMask").sizeDelta.y);
             coach.ToggleInSquad(false);
             Assert.True(coach.isEnabled);
+
+            // The team setup gives Training to a player its document lists in training.
+            var setup = new TeamSetupTests();
+            setup.ShowPanel("Rocket");
+            Assert.Equal(CardBlockerTypes.Training, setup.Card(TeamPlayerCharacterEnum.Rocket).currentBlockerType);
         }
 
         [Fact]

@@ -1,8 +1,10 @@
 using System.Linq;
 using PitchInvaders.GameInput;
 using PitchInvaders.GameServer;
+using PitchInvaders.Networking;
 using PitchInvaders.Networking.Data;
 using PitchInvaders.Shared;
+using PitchInvaders.Shared.Data;
 using static PitchInvaders.Shared.CoachCharacterEnum;
 using static PitchInvaders.Shared.TeamPlayerCharacterEnum;
 using PitchInvaders.UI.Panels;
@@ -22,11 +24,13 @@ namespace PitchInvaders.Tests
         private TeamPlayerTargetSlot[] _slots;
         private CoachTargetSlot _coachSlot;
         private DeckScrollRect _scroll;
+        private NetworkTransportLayer _transport;
 
-        /// <summary>A new guest (squad GenericRookie, Rocket, Anchor; coach Mentor) sees the panel.</summary>
-        private void ShowPanel()
+        /// <summary>A new guest (squad GenericRookie, Rocket, Anchor; coach Mentor), these players in training, sees the panel.</summary>
+        internal void ShowPanel(params string[] training)
         {
-            TestGame.LogIn();
+            _transport = TestGame.LogIn();
+            NetworkUserData.SetUserDocument(new UserDocument(NetworkUserData.GetUserDocument()) { TrainingGPlayerId = training });
             new GameObject("Input").AddComponent<TouchInput>();
             _cards = Row<TeamSetupPlayerCard>(4, 1500);
             _coachCards = Row<TeamSetupCoachCard>(3, 1200);
@@ -70,7 +74,7 @@ namespace PitchInvaders.Tests
             return Drag(source, from, (from + to) * 0.5f, to);
         }
 
-        private TeamSetupPlayerCard Card(TeamPlayerCharacterEnum id) => _cards.First(c => c.currentPlayerID == id);
+        internal TeamSetupPlayerCard Card(TeamPlayerCharacterEnum id) => _cards.First(c => c.currentPlayerID == id);
 
         /// <summary>Server and client documents hold this setup.</summary>
         private static bool ServerHas(TeamPlayerCharacterEnum a, TeamPlayerCharacterEnum b, TeamPlayerCharacterEnum c, CoachCharacterEnum coach) => TestWorld.RunUntil(() =>
@@ -112,6 +116,15 @@ namespace PitchInvaders.Tests
             Assert.False(mentor.isEnabled);
             Assert.True(ServerHas(Rocket, Anchor, GenericRookie, Mentor));
             Assert.Equal(0, info);
+
+            // Two drops before the first answer: both sides end with the second; a third is saved.
+            _transport.enabled = false;
+            Drag(_slots[2], null);
+            Drag(Card(GenericRookie), _slots[0]);
+            _transport.enabled = true;
+            Assert.True(ServerHas(GenericRookie, Anchor, none, Mentor));
+            Drag(Card(Rocket), _slots[2]);
+            Assert.True(ServerHas(GenericRookie, Anchor, Rocket, Mentor));
         }
 
         [Fact]

@@ -33,6 +33,12 @@ namespace PitchInvaders.Networking
 
         private readonly ConcurrentQueue<Action> _answers = new ConcurrentQueue<Action>();
 
+        /// <summary>
+        /// Each request waits for the one before it, so the server receives them in the order they
+        /// were sent and a later save is never overwritten by an earlier one.
+        /// </summary>
+        private Task _lastRequest = Task.CompletedTask;
+
         private void Start()
         {
             foreach (NetworkBaseManager manager in _networkManagers)
@@ -69,7 +75,7 @@ namespace PitchInvaders.Networking
                 message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", FirebaseAuth.IdToken);
             }
 
-            Task.Run(async () =>
+            _lastRequest = _lastRequest.ContinueWith(async previous =>
             {
                 bool isOk = false;
                 int code = 0;
@@ -89,7 +95,7 @@ namespace PitchInvaders.Networking
                 }
 
                 _answers.Enqueue(() => callback(isOk, code, data));
-            });
+            }).Unwrap();
         }
     }
 }

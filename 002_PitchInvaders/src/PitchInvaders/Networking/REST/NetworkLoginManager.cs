@@ -283,12 +283,12 @@ namespace PitchInvaders.Networking.REST
         }
 
         /// <summary>
-        /// The document applied locally is the one held when the save was sent. It is only applied
-        /// after the server accepts it.
+        /// The document applied locally is the newest one sent. It is only applied after the server
+        /// accepts it; a later confirmation finds it already applied and keeps it.
         /// </summary>
         private void OnUserDocumentUpdated(bool isOk, int responseCode, byte[] data)
         {
-            if (isOk)
+            if (isOk && _tempUserDocument != null)
             {
                 NetworkUserData.SetUserDocument(_tempUserDocument);
                 _tempUserDocument = null;

@@ -154,7 +154,8 @@ namespace PitchInvaders.UI.Panels.TeamSetup
                 bool isBought = NetworkStoreData.CheckIsItemOwned(id);
                 _playerCards[i].SetData(TeamsEnum.home, id, NetworkUserData.GetPlayerLevel(id), isBought,
                     NetworkUserData.GetPlayerExperience(id), NetworkUserData.GetPlayerStamina(id),
-                    false, squad.Contains(id));
+                    doc.TrainingGPlayerId != null && System.Array.IndexOf(doc.TrainingGPlayerId, id.ToString()) >= 0,
+                    squad.Contains(id));
             }
 
             for (int i = 0; i < _coachCards.Count && i < rules.coachRules.Count; i++)
