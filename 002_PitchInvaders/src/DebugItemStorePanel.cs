@@ -27,9 +27,14 @@ public class DebugItemStorePanel : MonoBehaviour
         storeItemsByItemId = new Dictionary<string, StoreItemDocument>();
         ItemIdToPurchase = string.Empty;
 
-        // Reloads the local lists whenever the server reports a new catalogue. The handler is
-        // never removed, so the server instance keeps this panel referenced.
+        // Reloads the local lists whenever the server reports a new catalogue, until OnDestroy
+        // removes the handler.
         ItemStoreServer.instance.StoreItemsLoaded += OnStoreItemsLoaded;
+    }
+
+    private void OnDestroy()
+    {
+        ItemStoreServer.instance.StoreItemsLoaded -= OnStoreItemsLoaded;
     }
 
     private void OnStoreItemsLoaded()

@@ -11,7 +11,7 @@ namespace UnityEngine.Networking
     /// A download started by the constructor. error is null on success; texture is sized from
     /// the PNG header (an 8x8 texture, as the engine gives, when the bytes are not a PNG).
     /// </summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         private static readonly HttpClient _client = new HttpClient();
 
@@ -31,6 +31,12 @@ namespace UnityEngine.Networking
         }
 
         public override bool keepWaiting { get { return !_isDone; } }
+
+        /// <summary>Releases the downloaded bytes.</summary>
+        public void Dispose()
+        {
+            _bytes = null;
+        }
 
         private async Task Download(string address)
         {

@@ -82,7 +82,7 @@ namespace PitchInvaders.Tests
         }
 
         [Fact]
-        public void BonusAd_TabletUnit_GdprShowsConsentFormFirst_UnknownNameFailsLoad()
+        public void BonusAd_TabletUnit_GdprShowsConsentFormFirst_UnknownNameFailsLoadAndPlay()
         {
             var units = new List<string>();
             Action<string> onLoaded = units.Add;
@@ -113,6 +113,10 @@ namespace PitchInvaders.Tests
             Messenger.Dispatch(new CLoadAd { name = "noSuchFormat", callback = ok => isLoaded = ok });
             Assert.True(TestWorld.RunUntil(() => isLoaded != null, 10));
             Assert.False(isLoaded);
+            bool? isPlayed = null;
+            Messenger.Dispatch(new CPlayAd { name = "noSuchFormat", callback = ok => isPlayed = ok });
+            Assert.True(TestWorld.RunUntil(() => isPlayed != null, 10));
+            Assert.False(isPlayed);
         }
     }
 }

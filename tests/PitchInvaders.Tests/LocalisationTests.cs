@@ -41,6 +41,13 @@ namespace PitchInvaders.Tests
             LocalisationManager.SetLanguage(SystemLanguage.Danish);
             LocalisationManager.SetLanguage(SystemLanguage.Japanese);
             Assert.Equal("Upgrade", Text("panels", "buyUpgradeCharacterPanel", "titleUpgrade"));
+
+            // An inactive default is still the fallback.
+            var settings = ScriptableObject.CreateInstance<LocalisationSettings>();
+            settings.defaultLanguage = SystemLanguage.German;
+            var german = new LanguageData(SystemLanguage.German);
+            TestGame.SetField(settings, "_languageData", new List<LanguageData> { german });
+            Assert.Same(german, settings.GetLanguageData(SystemLanguage.Japanese));
         }
 
         [Fact]

@@ -66,6 +66,13 @@ namespace PitchInvaders.Tests
             Assert.Equal(100, UserStore.CurrentUser.SoftCurrency);
             Assert.False(alert.gameObject.activeSelf);
 
+            // A maxed-out player hides the button; a coach opened next shows it again.
+            Array.Find(NetworkUserData.GetUserDocument().Players, p => p.Character == rookie).Level = 3;
+            open(rookie);
+            Assert.False(buy.gameObject.activeSelf);
+            Messenger.Dispatch(new CTriggerCoachBuyUpgradePanel() { teamID = TeamsEnum.home, coachID = CoachCharacterEnum.Mentor, sourcePanel = source });
+            Assert.True(buy.gameObject.activeSelf);
+
             Click(F<BasicButton>(panel, "_btnClose"));
             Assert.False(panel.gameObject.activeSelf);
             Assert.True(source.gameObject.activeSelf);

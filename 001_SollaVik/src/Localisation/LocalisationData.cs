@@ -101,8 +101,8 @@ namespace SollaVik.Localisation
             }
 
             // Unlisted or inactive languages both resolve to defaultLanguage, but only an unlisted
-            // one logs a warning.
-            if (langData == null || !langData.isActive)
+            // one logs a warning. The default itself is returned as found, so it never recurses.
+            if ((langData == null || !langData.isActive) && langID != defaultLanguage)
             {
                 if (langData == null)
                 {

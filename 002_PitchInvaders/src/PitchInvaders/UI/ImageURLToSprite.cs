@@ -13,7 +13,7 @@ namespace PitchInvaders.UI
     {
         /// <summary>
         /// Starts the download on the shared coroutine runner and invokes the callback once, after
-        /// the request finishes.
+        /// the request finishes; with null when the download failed.
         /// </summary>
         public static void GetSprite(string url, Action<Sprite> callback)
         {
@@ -22,14 +22,15 @@ namespace PitchInvaders.UI
 
         private static IEnumerator GetSpriteRoutine(string url, Action<Sprite> callback)
         {
-            WWW www = new WWW(url);
+            using WWW www = new WWW(url);
             yield return www;
 
-            // A failed download is logged but not stopped; a sprite is still built from whatever
-            // texture the request returns.
+            // A failed download is logged and gives no sprite, so the caller shows its fallback.
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.LogError("Failed to download image: " + url + ", " + www.error);
+                callback.Invoke(null);
+                yield break;
             }
             
             // Load texture

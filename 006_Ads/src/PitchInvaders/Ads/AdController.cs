@@ -122,10 +122,16 @@ namespace PitchInvaders.Ads
 			{
 				yield return null;
 			}
+			// As for loading, ids can only be found once Start has filled the state maps.
+			while (_adUnitToLoadedMapping == null || _adUnitToLoadedMapping.Count == 0)
+			{
+				yield return null;
+			}
 			string id = IdFromName(name);
 			if (string.IsNullOrEmpty(id))
 			{
 				Debug.LogError("Found no id for ad name " + name);
+				callback(false);
 				yield break;
 			}
 			// IdFromName only returns ids already in the map, so this indexer does not throw.
@@ -289,7 +295,7 @@ namespace PitchInvaders.Ads
 			{
 				yield return null;
 			}
-			// Registered only after init, so doLoadAdMsg keeps waiting until this point.
+			// Registered only after init, so doLoadAdMsg and doPlayAdMsg keep waiting until this point.
 			AddAdUnitsToStateMaps(_rewardedVideoAdUnits);
 			MoPubAndroid.LoadRewardedVideoPluginsForAdUnits(_rewardedVideoAdUnits);
 		}

@@ -54,15 +54,15 @@ namespace PitchInvaders.UI.HUD
 
             HideAllDots();
 
-            // The dot at index movesDone is also coloured. With 3 total and 1 remaining, dots 0, 1
-            // and 2 are all coloured.
+            // Only the moves done are coloured. With 3 total and 1 remaining, dots 0 and 1 are
+            // coloured.
             int movesDone = ClientGameState.currentTurnData.movesTotal - ClientGameState.currentTurnData.movesRemaining;
 
             // Needs at least movesTotal dots in the list, or indexing goes out of range.
             for (int i = 0; i < ClientGameState.currentTurnData.movesTotal; i++)
             {
                 var dot = _dots[i];
-                dot.color = i <= movesDone ? _teamSettings.GetColourUI(ClientGameState.currentTurnActiveTeam) : _inactiveDotColour;
+                dot.color = i < movesDone ? _teamSettings.GetColourUI(ClientGameState.currentTurnActiveTeam) : _inactiveDotColour;
 
 
                 dot.gameObject.SetActive(true);

@@ -115,7 +115,7 @@ namespace PitchInvaders.UI.Panels.Card
             // Content moves left as pages advance, so the position is negative; e.g. x = -2228 at
             // width 1114 gives page 2.
             int pageIndex = Mathf.RoundToInt(Mathf.Abs(content.anchoredPosition.x / scrollPageSize));
-            pageIndex = Mathf.Clamp(pageIndex, 0, _numPages); //Clamp in case of float rounding issues.
+            pageIndex = Mathf.Clamp(pageIndex, 0, _numPages - 1); //Clamp in case of float rounding issues.
 
             if (pageIndex == _currentPageIndex) return;
 
