@@ -60,7 +60,7 @@ public class AIPlayerMonoBehaviour : MonoBehaviour
 
 			// Wall-clock timing of Think plus GetTriggerAction; for player actions the log also
 			// shows ability and target physics ID.
-			DebugLogger.Log("AI spent " + (DateTime.Now - now).TotalSeconds.ToString("0.00") + " seconds thinking\n" + ((triggerAction is ClientPlayerTriggerAction) ? ((ClientBaseTriggerAction<TeamPlayerAbilitiesEnum>)(triggerAction as ClientPlayerTriggerAction)).abilityID + " => " + (triggerAction as ClientPlayerTriggerAction).physicsID : "none"));
+			DebugLogger.Log("AI spent " + (DateTime.Now - now).TotalSeconds.ToString("0.00") + " seconds thinking\n" + ((triggerAction is ClientPlayerTriggerAction) ? (triggerAction as ClientPlayerTriggerAction).abilityID + " => " + (triggerAction as ClientPlayerTriggerAction).physicsID : "none"));
 
 			if (triggerAction is ClientPlayerTriggerAction) {
 				CPlayerTriggerAction ptaMessage = new CPlayerTriggerAction();

@@ -46,8 +46,7 @@ public class RequireAdLoad : MonoBehaviour
 		// the content is hidden so the button cannot trigger a second time.
 		adButton.OnClickDelayed += delegate
 		{
-			bool? flag = MoPubAndroid.IsGdprApplicable;
-			if (flag == true && MoPubAndroid.ShouldShowConsentDialog)
+			if (MoPubAndroid.IsGdprApplicable == true && MoPubAndroid.ShouldShowConsentDialog)
 			{
 				Messenger.Dispatch(new CShowAdsConsentForm());
 			}

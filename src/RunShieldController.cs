@@ -39,6 +39,6 @@ public class RunShieldController : MonoBehaviour
         float scale = Mathf.Clamp(animator.GetFloat("Speed"), 0.0f, 2.0f) * 1.5f;
         transform.localScale = new Vector3(1.0f, 1.0f, scale);
 
-        _pEmission.enabled = isSpawning ? true : false;
+        _pEmission.enabled = isSpawning;
     }
 }

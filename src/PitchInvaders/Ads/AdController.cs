@@ -390,8 +390,7 @@ namespace PitchInvaders.Ads
 		/// </summary>
 		public void OnShowConsentForm(CShowAdsConsentForm msg)
 		{
-			bool? isGdprApplicable = MoPubAndroid.IsGdprApplicable;
-			if (isGdprApplicable == true && MoPubAndroid.ShouldShowConsentDialog)
+			if (MoPubAndroid.IsGdprApplicable == true && MoPubAndroid.ShouldShowConsentDialog)
 			{
 				StartCoroutine(doShowConsentForm());
 			}
@@ -402,8 +401,7 @@ namespace PitchInvaders.Ads
 			_consentDialogFailed = false;
 			_consentDialogShown = false;
 			_consentDialogChanged = false;
-			bool? isGdprApplicable = MoPubAndroid.IsGdprApplicable;
-			if (isGdprApplicable == true && MoPubAndroid.ShouldShowConsentDialog)
+			if (MoPubAndroid.IsGdprApplicable == true && MoPubAndroid.ShouldShowConsentDialog)
 			{
 				Debug.Log("Will load consent form");
 				MoPubAndroid.LoadConsentDialog();

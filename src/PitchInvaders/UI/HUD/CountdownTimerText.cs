@@ -74,7 +74,7 @@ namespace PitchInvaders.UI.HUD
 
             // The remaining time divided by 10 scales the pulse. At 5 seconds left it gives a 0.5
             // s fade-out after a 0.25 s delay, so the pulse speeds up as time runs down.
-            float alpha = (float)CountdownTimer.currentTime / 10.0f;
+            float alpha = CountdownTimer.currentTime / 10.0f;
 
             float duration = alpha * 1.0f;
             float delay = duration / 2.0f;
@@ -89,7 +89,7 @@ namespace PitchInvaders.UI.HUD
                 return;
             }
 
-            float alpha = (float)CountdownTimer.currentTime / 10.0f;
+            float alpha = CountdownTimer.currentTime / 10.0f;
 
             // The 0.2 s floor keeps the fade-in from reaching zero length. At 5 seconds left it
             // lasts 0.6 s after a 0.3 s delay.

@@ -68,8 +68,8 @@ namespace PitchInvaders.UI.HUD
         private void SetManaCounter()
         {
             // Mana is rounded down for display, so 2.9 shows as 2.
-            _currentTeamManaLabel.text = Mathf.FloorToInt((float)ClientGameState.currentTeamMana).ToString();
-            _oppositeTeamManaLabel.text = Mathf.FloorToInt((float)ClientGameState.oppositionTeamMana).ToString();
+            _currentTeamManaLabel.text = Mathf.FloorToInt(ClientGameState.currentTeamMana).ToString();
+            _oppositeTeamManaLabel.text = Mathf.FloorToInt(ClientGameState.oppositionTeamMana).ToString();
         }
 
         private void SetOppositeCoach(CoachCharacterEnum coachID)

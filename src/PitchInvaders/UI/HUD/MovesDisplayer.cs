@@ -71,8 +71,7 @@ namespace PitchInvaders.UI.HUD
 
         private void HideAllDots()
         {
-            int count = _dots.Count;
-            for (int i = 0; i < count; i++)
+            for (int i = 0; i < _dots.Count; i++)
             {
                 _dots[i].gameObject.SetActive(false);
             }

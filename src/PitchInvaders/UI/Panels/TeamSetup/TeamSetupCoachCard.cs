@@ -80,8 +80,7 @@ namespace PitchInvaders.UI.Panels.TeamSetup
         private PitchInvaders.Shared.Data.Coach.LevelUpgrades.CoachAbilityLevelUpgradeData GetActiveAbility(System.Collections.Generic.List<PitchInvaders.Shared.Data.CoachLevelUpgradeAbilityData> levelUpgrades)
         {
             PitchInvaders.Shared.Data.Coach.LevelUpgrades.CoachAbilityLevelUpgradeData abilityData = null;
-            int count = levelUpgrades.Count;
-            for (int i = 0; i < count; i++)
+            for (int i = 0; i < levelUpgrades.Count; i++)
             {
                 var level = levelUpgrades[i];
                 if (level.abilityID == CoachAbilitiesEnum.None)
