@@ -155,8 +155,8 @@ namespace PitchInvaders.Ads
 		/// </summary>
 		private string IdFromName(string name)
 		{
-			int num = GameRulesManager.rules.adRulesData.adFormats.Length;
-			for (int i = 0; i < num; i++)
+			int formatCount = GameRulesManager.rules.adRulesData.adFormats.Length;
+			for (int i = 0; i < formatCount; i++)
 			{
 				if (GameRulesManager.rules.adRulesData.adFormats[i].name == name)
 				{

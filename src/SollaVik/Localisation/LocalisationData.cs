@@ -42,9 +42,9 @@ namespace SollaVik.Localisation
         /// Sets id at construction so the foldout title matches languageID before any inspector
         /// edit.
         /// </summary>
-        public LanguageData(SystemLanguage id)
+        public LanguageData(SystemLanguage languageID)
         {
-            this.languageID = id;
+            this.languageID = languageID;
             OnLanguageValueChanged();
         }
 

@@ -174,9 +174,9 @@ namespace PitchInvaders.UI.Panels.Card
             float nextPosNorm = Mathf.Clamp01(horizontalNormalizedPosition + sensitivity);
             // Snaps the flung position to the nearest page boundary, e.g. 0.6 with a 0.25 step
             // becomes 0.5.
-            float pageNumber = Mathf.Clamp01((Mathf.RoundToInt(nextPosNorm / _pageNormalisedPosPerc) * _pageNormalisedPosPerc));
+            float pagePerc = Mathf.Clamp01((Mathf.RoundToInt(nextPosNorm / _pageNormalisedPosPerc) * _pageNormalisedPosPerc));
 
-            TweenToPage(pageNumber);
+            TweenToPage(pagePerc);
 
             // Velocity is cleared so ScrollRect inertia does not carry on against the snap tween.
             velocity = Vector2.zero;
