@@ -7,7 +7,7 @@ namespace PitchInvaders.Tests
 {
     public class StartTests
     {
-        /// <summary>Job 28: the start logs in, loads the rules and plays a local match to the result panel.</summary>
+        /// <summary>The start logs in, loads the rules and plays a local match to the result panel.</summary>
         [Fact]
         public void Start_PlaysALocalMatchToTheResultPanel()
         {
